@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 
 using NinjaTrader;
 using NinjaTrader.Data;
-using NinjaTrader.Core.FloatingPoint;
 using NinjaTrader.Gui.Tools;
 
 using SharpDX;

@@ -3,7 +3,7 @@ using NinjaTrader.Core;
 
 namespace NinjaTrader.NinjaScript.Indicators
 {
-	public class IMTools
+	public static class IMTools
 	{
 		/// <summary>
 		/// Rounded tick distance, always zero or more. With prices 100.00 and 100.50 and tick 0.25
@@ -28,7 +28,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// Compact volume text. 12345 becomes "12.35k", 250000 becomes "250k", 1500000 becomes
         /// "1.5M".
         /// </summary>
-        public static string FormatNumber(long numLong, bool useKiloFormat, bool useCryptocurrencyVolume)
+        public static string FormatNumber(this long numLong, bool useKiloFormat, bool useCryptocurrencyVolume)
         {
             //convert to double
             double num = useCryptocurrencyVolume

@@ -1,15 +1,9 @@
 #region Using declarations
 using NinjaTrader.Cbi;
-using NinjaTrader.Core.FloatingPoint;
 using NinjaTrader.Data;
 using NinjaTrader.Gui;
 using NinjaTrader.Gui.Chart;
 using NinjaTrader.Gui.Tools;
-using NinjaTrader.NinjaScript.Indicators.SelmeRenFeatures;
-using NinjaTrader.NinjaScript.Indicators.SelmeRenFeatures.Core;
-using NinjaTrader.Serialization;
-using SelmeRenFeatures.Indicators.Calculators;
-using SelmeRenFeatures.Indicators.Cloudwall;
 using SharpDX;
 using SharpDX.DirectWrite;
 using System;

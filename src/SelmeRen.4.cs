@@ -7,7 +7,6 @@ using NinjaTrader.Cbi;
 using NinjaTrader.Data;
 using NinjaTrader.Gui;
 using NinjaTrader.Gui.Chart;
-using NinjaTrader.Gui.SuperDom;
 using NinjaTrader.Gui.Tools;
 using System.Xml.Serialization;
 using System.Windows;
@@ -351,11 +350,11 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// </summary>
         [Browsable(false)]
         [XmlIgnore]
-        public Series<double> ValueAreaBuy { get { return _allSeries["Value Area Buy"]; } }
+        public Series<double> ValueAreaBuy { get { return _allSeries["Value Area Low"]; } }
 
         [XmlIgnore]
         [Browsable(false)]
-        public Series<double> ValueAreaSell { get { return _allSeries["Value Area Sell"]; } }
+        public Series<double> ValueAreaSell { get { return _allSeries["Value Area High"]; } }
 
         #endregion
 

@@ -13,10 +13,7 @@ using System.Windows.Media;
 
 using NinjaTrader.NinjaScript.Indicators;
 using SharpDX.DXGI;
-using SharpDX.D3DCompiler;
-using SharpDX.Direct3D9;
 using TextAlignment = SharpDX.DirectWrite.TextAlignment;
-using NinjaTrader.NinjaScript.SuperDomColumns;
 
 using NinjaTrader.NinjaScript;
 #endregion

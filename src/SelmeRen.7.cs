@@ -23,7 +23,6 @@ using NinjaTrader.Cbi;
 using NinjaTrader.Gui;
 using NinjaTrader.Gui.Tools;
 using NinjaTrader.NinjaScript.AddOns;
-using NinjaTrader.NinjaScript.Indicators.GarsavexIndicator;
 #endregion
 
 namespace NinjaTrader.NinjaScript.Indicators

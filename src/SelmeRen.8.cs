@@ -516,7 +516,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				// Order is written into the shared settings object. SetValue and SetFixedValue
 				// read it back later to pick the feature's plots.
 				settings.Order = i;
-				var zone = new ZoneManager2(this, settings, pixelsMove: -0.5M, fontDisplacementMove: 0.5M);
+				var zone = new ZoneManager2(this, settings, signalBoxOffsetLow: -0.5M, signalBoxOffsetHigh: 0.5M);
 				// Plots are created transparent. Unless the feature asks to keep them so, its buy
 				// and sell colours are applied here so the markers become visible.
 				if (! settings.KeepPlotsTransparent)

@@ -21,7 +21,6 @@ using NinjaTrader.Cbi;
 using NinjaTrader.Gui;
 using NinjaTrader.Gui.Chart;
 using NinjaTrader.Gui.Tools;
-using NinjaTrader.Gui.NinjaScript;
 using NinjaTrader.NinjaScript.DrawingTools;
 using SharpDX;
 using SharpDX.DirectWrite;
@@ -1121,9 +1120,9 @@ namespace NinjaTrader.NinjaScript.Indicators
         protected virtual DrawZone CreateCluster(decimal startPrice, decimal endPrice, int barindex, bool isAskImbalance, BarData barData)
         {
             var zone = new DrawZone(startPrice, endPrice, barindex, isAskImbalance, barData);
-            if(ImbalanceLevelDrawMode == LevelDrawMode.Stacked)
+            if(ImbalanceLevelDrawMode == LevelDrawMode.Fixed)
             {
-                // Stacked mode gives each zone a fixed length of ImbalanceClusterBoxSize bars from
+                // Fixed mode gives each zone a fixed length of ImbalanceClusterBoxSize bars from
                 // its own bar.
                 zone.BarIndexEnd = barindex + ImbalanceClusterBoxSize;
             }
@@ -1432,7 +1431,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     using (var brush = UnfinishedBusinessLineLow.Brush.ToDxBrush(RenderTarget))
                     {
                         RenderTarget.DrawLine(new Vector2(cell.Center.X, cell.Bottom), new Vector2(chartControl.CanvasRight, cell.Bottom),
-                        brush, UnfinishedBusinessLineHigh.Width, UnfinishedBusinessLineHigh.StrokeStyle);
+                        brush, UnfinishedBusinessLineLow.Width, UnfinishedBusinessLineLow.StrokeStyle);
                     }
                 }
             }

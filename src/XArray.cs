@@ -9,11 +9,9 @@ using System.Collections.Generic;
 using NinjaTrader.Cbi;
 using NinjaTrader.Gui;
 using NinjaTrader.Gui.Chart;
-using NinjaTrader.Gui.SuperDom;
 using NinjaTrader.Gui.Tools;
 using NinjaTrader.Data;
 using NinjaTrader.NinjaScript;
-using NinjaTrader.Core.FloatingPoint;
 
 using SharpDX;
 using SharpDX.Direct2D1;
@@ -43,7 +41,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// An unseen index in the getter returns this one shared instance. Changes made to it show
         /// up for every missing price, so use GetOrCreate to write.
         /// </summary>
-        private readonly T _nullValue = default(T) == null ? default(T) : new T();
+        private readonly T _nullValue = new T();
                 
         public XArray()
             : this(1)
@@ -81,7 +79,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             	maxValue = Math.Max(maxValue, longIdx);
             }
             
-            items.Add(longIdx, default(T) == null ? default(T) : new T());
+            items.Add(longIdx, new T());
             _keys.Add(KeyToDecimal(longIdx), longIdx);
             
             return items[longIdx];
@@ -149,7 +147,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             {
             	minValue = longIdx;
             	maxValue = longIdx;
-				items.Add(longIdx, default(T) == null ? default(T) : new T());
+				items.Add(longIdx, new T());
 				_keys.Add(KeyToDecimal(longIdx), longIdx);
             }
 			
@@ -157,7 +155,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				for(long i = longIdx; i < minValue; i++)
 				{
-					T newT = default(T) == null ? default(T) : new T();
+					T newT = new T();
 					// A reference-type Default is shared by every filled slot, not copied.
 					if(Default != null)
 					{
@@ -173,7 +171,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				for(long i = maxValue + 1; i <= longIdx; i++)
 				{
-					T newT = default(T) == null ? default(T) : new T();
+					T newT = new T();
 					if(Default != null)
 					{
 						newT = Default;

@@ -1,24 +1,9 @@
 using System.Windows.Media;
-using NinjaTrader.Core.FloatingPoint;
 using NinjaTrader.Gui.Chart;
 using NinjaTrader.NinjaScript;
 
 namespace NinjaTrader.NinjaScript.Indicators
 {
-	/// <summary>
-	/// These modes control how a feature's zones are laid out across bars, either per bar or merged
-	/// into one zone.
-	/// </summary>
-	public enum LevelDrawMode
-	{
-		Bar,
-		MergedZone,
-		SingleBar,
-		MergedZoneImmediateFade,
-		MergedZoneAtBarSize,
-		SingleBarNoFutureMerge,
-	}
-
 	public class ZoneManagerSettings
 	{
 		public bool Enable { get; set; }

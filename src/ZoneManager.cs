@@ -119,12 +119,12 @@ namespace NinjaTrader.NinjaScript.Indicators
 		}
 
 		/// <summary>
-		/// Replaces a bar's zones. In LastBar mode they go straight to finalized, otherwise to
+		/// Replaces a bar's zones. In Fixed mode they go straight to finalized, otherwise to
 		/// open. An empty list removes the entry.
 		/// </summary>
 		public void SetLastBarZones(int barIndex, List<DrawZone> zones, LevelDrawMode drawMode)
 		{
-			if (drawMode == LevelDrawMode.LastBar)
+			if (drawMode == LevelDrawMode.Fixed)
 			{
 				if (zones.Count > 0)
 				{

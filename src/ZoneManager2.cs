@@ -2,7 +2,7 @@
  * Records price zones against chart bars, decides when each zone ends, and paints them as shaded
  * boxes, with a ReaderWriterLockSlim keeping bar updates and rendering apart. For each bar,
  * OnBarUpdate must run first: it resets that bar's zone list and, in UntilTested mode, closes open
- * zones the tested bar has reached. AddZone then appends to that list. In AutoSizing mode each
+ * zones the tested bar has reached. AddZone then appends to that list. In Fixed mode each
  * zone gets a fixed end bar and is stored as finalized at once; otherwise it stays open, reaching
  * to the right edge of the chart, until a later bar touches it. DrawZones walks both stores in
  * ascending bar order and hands each visible zone to DrawRectangle for the pixel maths.
@@ -28,7 +28,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// </summary>
         private SortedDictionary<int, List<DrawZone>> _zonesOpen;
         /// <summary>
-        /// Zones with a fixed end bar: every AutoSizing zone, plus UntilTested zones once a bar has
+        /// Zones with a fixed end bar: every Fixed zone, plus UntilTested zones once a bar has
         /// touched them.
         /// </summary>
         private SortedDictionary<int, List<DrawZone>> _zonesFinalized;
@@ -40,7 +40,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         private LevelDrawMode _drawMode;
         private Indicator _indicator;
         /// <summary>
-        /// Length in bars of an AutoSizing zone; zero turns AddZone into a no-op.
+        /// Length in bars of a Fixed zone; zero turns AddZone into a no-op.
         /// </summary>
         private int _boxSize;
         private byte _signalBoxOpacity;
@@ -140,9 +140,9 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// <summary>
         /// Appends to the list created by OnBarUpdate, so OnBarUpdate must already have run. isAsk
         /// true draws in the sell colour, false in the buy colour, and null in ColorDoji when it is
-        /// set.
+        /// set. Left out, the side is buy.
         /// </summary>
-        public void AddZone(decimal low, decimal high, int barIndexStart, bool? isAsk)
+        public void AddZone(decimal low, decimal high, int barIndexStart, bool? isAsk = false)
         {
             _zonesLock.EnterWriteLock();
             try
@@ -150,9 +150,9 @@ namespace NinjaTrader.NinjaScript.Indicators
                 if (_boxSize == 0)
                     return;
 
-                // AutoSizing ends the zone _boxSize bars after it starts, counting the start bar:
+                // Fixed ends the zone _boxSize bars after it starts, counting the start bar:
                 // start 100 with size 3 ends at 102. Other modes use -1, meaning open-ended.
-                int barIndexFinish = _drawMode == LevelDrawMode.AutoSizing ? barIndexStart + _boxSize - 1 : -1;
+                int barIndexFinish = _drawMode == LevelDrawMode.Fixed ? barIndexStart + _boxSize - 1 : -1;
                 DrawZone zone = new DrawZone(low, high, barIndexStart, barIndexFinish, isAsk, null);
                 _currentZones.Add(zone);
                 // Stores the list again because SetLastBarZones removed the key while the list was
@@ -262,10 +262,10 @@ namespace NinjaTrader.NinjaScript.Indicators
             int x1 = (chartControl.GetXByBarIndex(_indicator.ChartBars, idx) + chartControl.GetXByBarIndex(_indicator.ChartBars, idx - 1)) / 2;
             int x2 = (chartControl.GetXByBarIndex(_indicator.ChartBars, idx + width + 1) + chartControl.GetXByBarIndex(_indicator.ChartBars, idx + width)) / 2;
 
-            // For one-bar AutoSizing zones with DrawOnlyOneSide, each side takes half the bar.
+            // For one-bar Fixed zones with DrawOnlyOneSide, each side takes half the bar.
             // Without inversion, ask zones keep the left half and bid zones the right; inversion
             // swaps them. A null isAsk equals neither bool, so such a zone keeps full width.
-            if (_drawOnlyOneSide && _boxSize == 1 && _drawMode == LevelDrawMode.AutoSizing)
+            if (_drawOnlyOneSide && _boxSize == 1 && _drawMode == LevelDrawMode.Fixed)
             {
                 if (isAsk == !_inverseOneSideDrawing)
                     x2 += (x1 - x2) / 2;
@@ -339,7 +339,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// </summary>
         private void SetLastBarZones(List<DrawZone> zones)
         {
-            if (_drawMode == LevelDrawMode.AutoSizing)
+            if (_drawMode == LevelDrawMode.Fixed)
             {
                 if (zones.Count > 0)
                     _zonesFinalized[_lastBarIndex] = zones;
