@@ -6,7 +6,6 @@ namespace NinjaTrader.Cbi
 {
     public enum LogLevel
     {
-        Information,
         Warning,
         Error
     }
@@ -14,8 +13,6 @@ namespace NinjaTrader.Cbi
     public enum InstrumentType
     {
         Future,
-        Stock,
-        Forex,
         Crypto
     }
 

@@ -11,9 +11,7 @@ namespace NinjaTrader.Gui.Chart
 {
     public enum ScaleJustification
     {
-        Left,
-        Right,
-        Overlay
+        Right
     }
 
     public class ChartStyle

@@ -47,7 +47,6 @@ namespace NinjaTrader.Data
         {
             public DateTime Time;
             public double Open, High, Low, Close;
-            public long Volume;
         }
 
         private readonly List<Bar> _bars = new List<Bar>();
@@ -59,9 +58,9 @@ namespace NinjaTrader.Data
             get { return _bars.Count; }
         }
 
-        public void Add(DateTime time, double open, double high, double low, double close, long volume)
+        public void Add(DateTime time, double open, double high, double low, double close)
         {
-            _bars.Add(new Bar { Time = time, Open = open, High = high, Low = low, Close = close, Volume = volume });
+            _bars.Add(new Bar { Time = time, Open = open, High = high, Low = low, Close = close });
         }
 
         public DateTime GetTime(int index) { return _bars[index].Time; }
@@ -73,8 +72,6 @@ namespace NinjaTrader.Data
         public double GetLow(int index) { return _bars[index].Low; }
 
         public double GetClose(int index) { return _bars[index].Close; }
-
-        public long GetVolume(int index) { return _bars[index].Volume; }
 
         public bool IsFirstBarOfSessionByIndex(int index)
         {

@@ -12,8 +12,7 @@ namespace NinjaTrader.Gui
     public enum DashStyleHelper
     {
         Solid,
-        Dash,
-        Dot
+        Dash
     }
 
     public enum PlotStyle
@@ -101,8 +100,7 @@ namespace NinjaTrader.Gui
             {
                 _renderTarget = value;
                 StrokeStyle?.Dispose();
-                var dashStyle = DashStyleHelper == DashStyleHelper.Dash ? SharpDX.Direct2D1.DashStyle.Dash
-                    : DashStyleHelper == DashStyleHelper.Dot ? SharpDX.Direct2D1.DashStyle.Dot : SharpDX.Direct2D1.DashStyle.Solid;
+                var dashStyle = DashStyleHelper == DashStyleHelper.Dash ? SharpDX.Direct2D1.DashStyle.Dash : SharpDX.Direct2D1.DashStyle.Solid;
                 StrokeStyle = new StrokeStyle(value.Factory, new StrokeStyleProperties { DashStyle = dashStyle });
             }
         }

@@ -24,13 +24,11 @@ namespace NinjaTrader.NinjaScript
 
     public enum Calculate
     {
-        OnBarClose,
-        OnEachTick
+        OnBarClose
     }
 
     public enum MaximumBarsLookBack
     {
-        TwoHundredFiftySix,
         Infinite
     }
 
@@ -39,10 +37,6 @@ namespace NinjaTrader.NinjaScript
         T this[int barsAgo] { get; }
 
         T GetValueAt(int barIndex);
-
-        bool IsValidDataPoint(int barsAgo);
-
-        bool IsValidDataPointAt(int barIndex);
     }
 
     /// <summary>
@@ -56,7 +50,7 @@ namespace NinjaTrader.NinjaScript
         private readonly Dictionary<int, T> _values = new Dictionary<int, T>();
         private readonly Func<int, T> _read;
 
-        public Series(NinjaScriptBase owner, MaximumBarsLookBack maximumBarsLookBack = MaximumBarsLookBack.TwoHundredFiftySix)
+        public Series(NinjaScriptBase owner, MaximumBarsLookBack maximumBarsLookBack)
         {
             _owner = owner;
         }
@@ -111,7 +105,7 @@ namespace NinjaTrader.NinjaScript
 
     public abstract class NinjaScriptBase
     {
-        private Series<double> _open, _high, _low, _close;
+        private Series<double> _open, _high, _low;
         private Series<DateTime> _time;
 
         public string Name { get; set; }
@@ -156,11 +150,6 @@ namespace NinjaTrader.NinjaScript
         public Series<double> Low
         {
             get { return _low ?? (_low = new Series<double>(this, i => Bars.GetLow(i))); }
-        }
-
-        public Series<double> Close
-        {
-            get { return _close ?? (_close = new Series<double>(this, i => Bars.GetClose(i))); }
         }
 
         public Series<DateTime> Time

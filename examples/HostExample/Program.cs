@@ -27,7 +27,7 @@ namespace HostExample
             for (int bar = 0; bar < 3; bar++, time = time.AddMinutes(1))
             {
                 double open = 5000 + bar;
-                indicator.Bars.Add(time, open, open + 1, open - 0.5, open + 0.75, 60);
+                indicator.Bars.Add(time, open, open + 1, open - 0.5, open + 0.75);
                 indicator.CurrentBar = bar;
                 for (int trade = 0; trade < 6; trade++)
                 {

@@ -39,7 +39,7 @@ namespace SelmeRen.Tests
         /// <summary>The host opens a bar, then hands the processor its trades.</summary>
         private BarData Bar(OrderflowProcessorAgg processor, DateTime time, params (double price, double bid, double ask, long volume)[] trades)
         {
-            _indicator.Bars.Add(time, trades[0].price, trades.Max(t => t.price), trades.Min(t => t.price), trades.Last().price, trades.Sum(t => t.volume));
+            _indicator.Bars.Add(time, trades[0].price, trades.Max(t => t.price), trades.Min(t => t.price), trades.Last().price);
             _indicator.CurrentBar = _indicator.Bars.Count - 1;
             foreach (var trade in trades)
             {

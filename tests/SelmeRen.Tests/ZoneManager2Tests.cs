@@ -18,7 +18,7 @@ namespace SelmeRen.Tests
             var time = new DateTime(2026, 12, 1, 9, 30, 0);
             foreach (var bar in bars)
             {
-                indicator.Bars.Add(time, bar.open, bar.high, bar.low, bar.open, 1);
+                indicator.Bars.Add(time, bar.open, bar.high, bar.low, bar.open);
                 time = time.AddMinutes(1);
             }
             return indicator;
