@@ -106,6 +106,11 @@ namespace NinjaTrader.NinjaScript.AddOns
                 e = SideByTick(e);
             }
 
+            // The bar's first trade must find the ladder empty, as it seeds Open and the POCs.
+            if (barData.BarLadder.Keys.Count > 0)
+            {
+                barData.BarLadder.FillBlank(price);
+            }
             barData.AddTick(price, e, volume);
             _currentSession.UpdateValues(barData, price, e, volume);
         }
@@ -127,12 +132,13 @@ namespace NinjaTrader.NinjaScript.AddOns
         }
 
         /// <summary>
-        /// The price at the nearest multiple of LadderTickSize.
+        /// The price at the nearest multiple of LadderTickSize; a midpoint rounds away from zero, so
+        /// every ladder row gathers the same number of ticks.
         /// </summary>
         public decimal RoundToTickSize(double price)
         {
             decimal step = (decimal)LadderTickSize;
-            return Math.Round((decimal)price / step) * step;
+            return Math.Round((decimal)price / step, MidpointRounding.AwayFromZero) * step;
         }
 
         /// <summary>

@@ -132,10 +132,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 		    {
 		      // The look-back needs at least one earlier bar.
 		      if (barIndex == 0) { return; }
-		      // Here the bar itself must exceed the GlobalLookBackPeriod + 1 bar extreme taken at
-		      // the same bar.
-		      if (barData.IsUpBar) { if (MAX(High, GlobalLookBackPeriod + 1)[CurrentBar - barIndex] >= High[CurrentBar - barIndex]) { return; } }
-		      if (barData.IsDownBar) { if (MIN(Low, GlobalLookBackPeriod + 1)[CurrentBar - barIndex] <= Low[CurrentBar - barIndex]) { return; } }
+		      // The bar itself must exceed the extreme of the GlobalLookBackPeriod + 1 bars before it.
+		      if (barData.IsUpBar) { if (MAX(High, GlobalLookBackPeriod + 1)[CurrentBar - barIndex + 1] >= High[CurrentBar - barIndex]) { return; } }
+		      if (barData.IsDownBar) { if (MIN(Low, GlobalLookBackPeriod + 1)[CurrentBar - barIndex + 1] <= Low[CurrentBar - barIndex]) { return; } }
 		    }
 		    // Scan the bar ladder and identify consecutive price levels where VolumeAsk (buy) or VolumeBid (sell) reaches the specified volume threshold.
 		    // Group these consecutive price levels into clusters. For each cluster, create a liquidity zone from the first price level to the last price level (or full height of the bar).
@@ -269,7 +268,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 							if (barData.BarLadder[barData.High].VolumeBid == 0 && barData.BarLadder[barData.High - (decimal)LadderTickSize].VolumeBid == 0)
 							{
 								zones.AddZone(barData.High - (decimal)LadderTickSize, barData.High, barIndex, true);
-								SetValue(FeatureTails, FeatureBuy, barData.High, true, barIndex);
+								SetValue(FeatureTails, FeatureSell, barData.High, true, barIndex);
 							}
 						}
 					}
@@ -288,7 +287,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 								// Zone covers the low and the next tick up, the two prices that
 								// were tested.
 								zones.AddZone(barData.Low, barData.Low + (decimal)LadderTickSize, barIndex);
-								SetValue(FeatureTails, FeatureSell, barData.Low, false, barIndex);
+								SetValue(FeatureTails, FeatureBuy, barData.Low, false, barIndex);
 							}
 						}
 					}
@@ -596,7 +595,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 						if (sequenceStart != null && sequenceEnd != null && ((sequenceEnd - sequenceStart) / (decimal)LadderTickSize >= (GarsavexSequencingClusterSize - 1)))
 						{
 							zones.AddZone(sequenceStart.Value, sequenceEnd.Value, barIndex, true);
-							SetValue(FeatureGarsavexSequencing, FeatureBuy, barData.High, true, barIndex);
+							SetValue(FeatureGarsavexSequencing, FeatureSell, barData.High, true, barIndex);
 						}
 						
 						// Reset the sequence
@@ -612,7 +611,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				if (sequenceStart != null && sequenceEnd != null && ((sequenceEnd - sequenceStart) / (decimal)LadderTickSize >= (GarsavexSequencingClusterSize - 1)))
 				{
 					zones.AddZone(sequenceStart.Value, sequenceEnd.Value, barIndex, true);
-					SetValue(FeatureGarsavexSequencing, FeatureBuy, barData.High, true, barIndex);
+					SetValue(FeatureGarsavexSequencing, FeatureSell, barData.High, true, barIndex);
 				}
 			}
 			

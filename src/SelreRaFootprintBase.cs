@@ -1330,7 +1330,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             if (data.Volume != 0)
             {
                 var deltaByVol = (double)data.Delta / data.Volume;
-                edText(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(Math.Abs(data.Delta) / data.Volume, currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
+                edText(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(Math.Abs(deltaByVol), currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
             }
             else
             {
@@ -1368,9 +1368,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 
         protected bool DetectSwing(int barIndex, BarData barData, bool useLookBack, int barOffset = 0, bool allowEqual = false)
         {
-            // A swing needs more than barOffset + 1 bars of history. With the filter off, every
-            // bar qualifies.
-            if (CurrentBar <= barOffset + 1) { return false; }
+            // A swing needs more than barOffset + 1 bars of history before the tested bar. With
+            // the filter off, every bar qualifies.
+            if (barIndex <= barOffset + 1) { return false; }
             if (!useLookBack) { return true; }
             // Turns the absolute bar index into a bars-ago offset for the High, Low, MAX and MIN
             // series.

@@ -100,7 +100,7 @@ namespace NinjaTrader.Gui.Chart
     }
 
     /// <summary>The chart window; its main menu takes the indicator's menu.</summary>
-    public class Chart : DependencyObject
+    public class Chart : Window
     {
         public ObservableCollection<object> MainMenu { get; } = new ObservableCollection<object>();
     }

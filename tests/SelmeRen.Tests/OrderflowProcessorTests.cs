@@ -66,6 +66,13 @@ namespace SelmeRen.Tests
             Assert.Equal((100.00m, 100.50m, 100.00m, 100.00m), (bar.Open, bar.High, bar.Low, bar.Close));
             Assert.Equal(100.25m, bar.PocPrice);
             Assert.Equal((100.00m, 100.25m), (bar.ValueAreaLow, bar.ValueAreaHigh));
+
+            // Untraded prices inside the bar get empty rows; the traded ones alone set the rest.
+            var gapped = Bar(Processor(), Day1, (100.75, 100.50, 100.75, 7), (100.00, 100.00, 100.25, 5), (100.75, 100.50, 100.75, 1));
+            Assert.Equal(new[] { 100.00m, 100.25m, 100.50m, 100.75m }, gapped.BarLadder.Keys.ToArray());
+            Assert.Equal((0L, 0L), (gapped.BarLadder[100.25m].Volume, gapped.BarLadder[100.50m].Volume));
+            Assert.Equal((100.75m, 100.75m), (gapped.Open, gapped.PocPrice));
+            Assert.Equal((100.00m, 100.75m), (gapped.ValueAreaLow, gapped.ValueAreaHigh));
         }
 
         [Fact]
@@ -109,16 +116,15 @@ namespace SelmeRen.Tests
         }
 
         [Fact]
-        public void AggregatedTicksGroupPricesOnTheLadderStep()
+        public void AggregatedTicksGatherEqualRowsOnTheLadderStep()
         {
-            var processor = Processor(ladderTickSize: 1.0);
-            var bar = Bar(processor, Day1, (100.25, 100.00, 100.25, 2), (100.75, 100.50, 100.75, 3), (99.75, 99.75, 100.00, 4));
+            // Two ticks a row: a midpoint rounds away from zero, never to the even row.
+            var bar = Bar(Processor(ladderTickSize: 0.5), Day1,
+                (99.75, 99.50, 99.75, 1), (100.00, 99.75, 100.00, 2), (100.25, 100.00, 100.25, 4),
+                (100.50, 100.25, 100.50, 8), (100.75, 100.50, 100.75, 16), (101.00, 100.75, 101.00, 32));
 
-            Assert.Equal(new[] { 100m, 101m }, bar.BarLadder.Keys.ToArray());
-            Assert.Equal((2L, 4L), (bar.BarLadder[100m].VolumeAsk, bar.BarLadder[100m].VolumeBid));
-            Assert.Equal(3, bar.BarLadder[101m].VolumeAsk);
-            Assert.Equal(100m, processor.RoundToTickSize(100.4));
-            Assert.Equal(101m, processor.RoundToTickSize(100.6));
+            Assert.Equal(new[] { 100.0m, 100.5m, 101.0m }, bar.BarLadder.Keys.ToArray());
+            Assert.Equal((3L, 12L, 48L), (bar.BarLadder[100.0m].VolumeAsk, bar.BarLadder[100.5m].VolumeAsk, bar.BarLadder[101.0m].VolumeAsk));
         }
 
         [Fact]
