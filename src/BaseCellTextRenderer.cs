@@ -33,7 +33,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			// A trailing space is added, and the x position uses the width including that space.
 			// The right edge of the text therefore sits one space-width inside the right edge of
 			// the cell.
-			var textLayout = _textLayoutFactory.GetTextLayout(_settings.LadderFont, text + " ");
+			using var textLayout = _textLayoutFactory.GetTextLayout(_settings.LadderFont, text + " ");
 
 			float textMiddleY = cell.Y + cell.Height / 2f;
 
@@ -64,9 +64,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 				// A null bid or ask string becomes empty, so that side is laid out but shows
 				// nothing. The delimiter string is passed through as it is, so callers must supply
 				// one.
-				TextLayout bidTextLayout = _textLayoutFactory.GetTextLayout(bidFont, bidString ?? "");
-				TextLayout askTextLayout = _textLayoutFactory.GetTextLayout(askFont, askString ?? "");
-				TextLayout delimiterTextLayout = _textLayoutFactory.GetTextLayout(_settings.LadderFont, delimiterString);
+				using TextLayout bidTextLayout = _textLayoutFactory.GetTextLayout(bidFont, bidString ?? "");
+				using TextLayout askTextLayout = _textLayoutFactory.GetTextLayout(askFont, askString ?? "");
+				using TextLayout delimiterTextLayout = _textLayoutFactory.GetTextLayout(_settings.LadderFont, delimiterString);
 
 				float textHeight = bidTextLayout.Metrics.Height;
 				float textMiddleY = cell.Y + cell.Height / 2f;
@@ -94,7 +94,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				renderTarget.DrawTextLayout(
 					new Vector2(
 						centerX + centerWidth / 2f - 1,
-						textMiddleY - bidTextLayout.Metrics.Height / 2f),
+						textMiddleY - askTextLayout.Metrics.Height / 2f),
 					askTextLayout,
 					askBrush);
 			}
@@ -121,9 +121,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 			using (Brush askBrush = askTextColor.ToDxBrush(renderTarget))
 			using (Brush delimiterBrush = _settings.TextColor.ToDxBrush(renderTarget))
 			{
-				TextLayout bidTextLayout = _textLayoutFactory.GetTextLayout(bidFont, bidString ?? "");
-				TextLayout askTextLayout = _textLayoutFactory.GetTextLayout(askFont, askString ?? "");
-				TextLayout delimiterTextLayout = _textLayoutFactory.GetTextLayout(_settings.LadderFont, delimiterString);
+				using TextLayout bidTextLayout = _textLayoutFactory.GetTextLayout(bidFont, bidString ?? "");
+				using TextLayout askTextLayout = _textLayoutFactory.GetTextLayout(askFont, askString ?? "");
+				using TextLayout delimiterTextLayout = _textLayoutFactory.GetTextLayout(_settings.LadderFont, delimiterString);
 
 				float textHeight = bidTextLayout.Metrics.Height;
 				float textMiddleY = cell.Y + cell.Height / 2f;

@@ -29,7 +29,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// </summary>
 		protected void RenderString(RenderTarget renderTarget, RectangleF cell, BarData barData, SimpleFont font, System.Windows.Media.Brush color, string text)
 		{
-			var layout = _textLayoutFactory.GetTextLayout(font, text);
+			using var layout = _textLayoutFactory.GetTextLayout(font, text);
 			using(var brush = color.ToDxBrush(renderTarget))
 			{
 				renderTarget.DrawTextLayout(new Vector2(

@@ -118,16 +118,19 @@ namespace NinjaTrader.NinjaScript.Indicators
 				if (isBidImbalance) { bidsImbalances++; }
 				
 				// An up bar is tested against the ask count and a down bar against the bid count.
+				// The first price that reaches the threshold adds the one zone and ends the walk.
 				if (barData.IsUpBar && asksImbalances >= ExtremeImbalanceThreshold)
 				{
 					zones.AddZone(barData.High, barData.High, barIndex, false);
 					SetValue(FeatureMultipleImbalances, FeatureBuy, barData.Low, false, barIndex);
+					break;
 				}
 
 				if (barData.IsDownBar && bidsImbalances >= ExtremeImbalanceThreshold)
 				{
 					zones.AddZone(barData.Low, barData.Low, barIndex, true);
 					SetValue(FeatureMultipleImbalances, FeatureSell, barData.High, true, barIndex);
+					break;
 				}
 			}
 		}

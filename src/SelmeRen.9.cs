@@ -303,10 +303,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 
             zoneToUse = null;
 
-            // This catches a bullish run still open at the top of the ladder. Unlike the in-loop
-            // check, there is no guard that ImbalanceClusterSize > 0. A zero count passes when the
-            // threshold is 0, in which case the zone would start at price 0.
-            if (EnableStackedImbalance && barData.IsUpBar && bullishImbalanceCount >= ImbalanceClusterSize)
+            // This catches a bullish run still open at the top of the ladder, with the same
+            // ImbalanceClusterSize > 0 guard as the in-loop check.
+            if (EnableStackedImbalance && barData.IsUpBar && ImbalanceClusterSize > 0 && bullishImbalanceCount >= ImbalanceClusterSize)
             {
                 zoneToUse = stackedImbalanceZoneSettings;
                 SetValue("Stacked Imbalance", FeatureBuy, barData.Low, false, barIndex);
@@ -327,8 +326,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
             zoneToUse = null;
 
-            // Unlike the other checks, this one has no bar-direction condition.
-            if (EnableStackedImbalance && bearishImbalanceCount >= ImbalanceClusterSize)
+            if (EnableStackedImbalance && barData.IsDownBar && ImbalanceClusterSize > 0 && bearishImbalanceCount >= ImbalanceClusterSize)
             {
                 zoneToUse = stackedImbalanceZoneSettings;
                 SetValue("Stacked Imbalance", FeatureSell, barData.High, true, barIndex);
@@ -441,9 +439,10 @@ namespace NinjaTrader.NinjaScript.Indicators
 
             if (barIndex > 0)
             {
-                // This assumes the previous bar's data exists. It is not null-checked, unlike the
-                // current bar's data.
+                // The previous bar's data may be missing, so check for null.
                 var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarBarData == null)
+                    return;
 
                 if (barData.IsDownBar && barData.PocPrice == previousBarBarData.PocPrice)
                 {
@@ -475,6 +474,8 @@ namespace NinjaTrader.NinjaScript.Indicators
                     return;
 
                 var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarBarData == null)
+                    return;
 
                 if (barData.IsDownBar && barData.ValueAreaHigh < previousBarBarData.ValueAreaLow 
                     && IMTools.Ticks(barData.ValueAreaHigh, previousBarBarData.ValueAreaLow, LadderTickSize) > 1)
@@ -501,6 +502,8 @@ namespace NinjaTrader.NinjaScript.Indicators
             if (barIndex > 0)
             {
                 var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarBarData == null)
+                    return;
 
                 if (barData.IsDownBar && previousBarBarData.IsDownBar)
                 {
@@ -638,6 +641,8 @@ namespace NinjaTrader.NinjaScript.Indicators
             BarData barData1 = _processor.BarOrderflowData.GetValueAt(barIndex - 2);
             BarData barData2 = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
             BarData barData3 = _processor.BarOrderflowData.GetValueAt(barIndex);
+            if (barData1 == null || barData2 == null)
+                return;
 
             if (barData1.IsUpBar && barData2.IsDownBar && barData3.IsDownBar)
             {
@@ -710,6 +715,8 @@ namespace NinjaTrader.NinjaScript.Indicators
                     return;
 
                 var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarBarData == null)
+                    return;
 
                 // Both bars must be in the same direction with same-sign delta, and the delta must
                 // grow by at least the threshold. For example, with a threshold of 200, deltas of

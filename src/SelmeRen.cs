@@ -693,7 +693,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// </summary>
         public TextLayout GetTextLayout(SimpleFont font, string text)
         {
-            var format = GetTextFormat(font);
+            using var format = GetTextFormat(font);
             return new TextLayout(NinjaTrader.Core.Globals.DirectWriteFactory, text, format, _chartPanel.W, format.FontSize);
         }
     }

@@ -32,6 +32,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		    if (!EnableRestingLiquidity) { return; }
 			    
 			BarData previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+			if (previousBarData == null) { return; }
 			// The previous bar must point in the same direction as the current bar.
 			
 			if (barData.IsUpBar && !previousBarData.IsUpBar) { return; }
@@ -784,7 +785,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				// Sell
 				// Ratio of the ask volume one tick below the high to the ask volume at the high
-				double tickRatio = barData.BarLadder[barData.High].VolumeAsk == 0 ? 0 : (double)barData.BarLadder[barData.High - (decimal)LadderTickSize].VolumeAsk / barData.BarLadder[barData.High].VolumeAsk; 
+				double tickRatio = barData.BarLadder[barData.High].VolumeAsk == 0 ? -1 : (double)barData.BarLadder[barData.High - (decimal)LadderTickSize].VolumeAsk / barData.BarLadder[barData.High].VolumeAsk; 
 				            
 				// Only the active side keeps a value for this bar; the other series is cleared.
 				_garsavexRatioBuyValue.Reset();
@@ -801,7 +802,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				// Buy 
 				// Ratio of the bid volume one tick above the low to the bid volume at the low
-				double tickRatio = barData.BarLadder[barData.Low].VolumeBid == 0 ? 0 : (double)barData.BarLadder[barData.Low + (decimal)LadderTickSize].VolumeBid / barData.BarLadder[barData.Low].VolumeBid;						
+				double tickRatio = barData.BarLadder[barData.Low].VolumeBid == 0 ? -1 : (double)barData.BarLadder[barData.Low + (decimal)LadderTickSize].VolumeBid / barData.BarLadder[barData.Low].VolumeBid;						
 				_garsavexRatioBuyValue[CurrentBar - barIndex] = tickRatio;
 				_garsavexRatioSellValue.Reset();
 				

@@ -1131,7 +1131,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 
         protected void DrawString(string text, double x, double y, Brush brush)
         {
-            var layout = GetTextLayout(GetTextFormat(SummaryFont), text);
+            using var format = GetTextFormat(SummaryFont);
+            using var layout = GetTextLayout(format, text);
             var textWidth = layout.Metrics.Width;
             var textHeight = layout.Metrics.Height;
             var origin = new SharpDX.Vector2((float)x, (float)y);
@@ -1158,7 +1159,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 
         protected void DrawString(string text, RectangleF cell, TextAlignment hAlignment, TextAlignment vAlignment, Brush brush, SimpleFont font)
         {
-            var layout = GetTextLayout(GetTextFormat(font), text);
+            using var format = GetTextFormat(font);
+            using var layout = GetTextLayout(format, text);
             var textWidth = layout.Metrics.WidthIncludingTrailingWhitespace;
             var textHeight = layout.Metrics.Height;
 
@@ -1186,7 +1188,8 @@ namespace NinjaTrader.NinjaScript.Indicators
         {
             // This reference text fixes the row height and the minimum column width, so every
             // header and data row lines up regardless of its own content.
-            var referenceLayout = GetTextLayout(GetTextFormat(SummaryFont), "Cum. Delta / Volumem");
+            using var format = GetTextFormat(SummaryFont);
+            using var referenceLayout = GetTextLayout(format, "Cum. Delta / Volumem");
             // The header is at least as wide as the volume profile last drawn, so it covers the
             // profile columns on the same side.
             var realwidth = Math.Max(_volumeProfileWidth, (int)referenceLayout.Metrics.Width) + 1;
@@ -1239,7 +1242,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 
         protected void DrawSummaryData(ChartControl chartControl, Color4 bgColor, RectangleF referenceCell, BarData data, SessionData currentSession)
         {
-            var referenceLayout = GetTextLayout(GetTextFormat(SummaryFont), "Cum. Delta / Volumem");
+            using var format = GetTextFormat(SummaryFont);
+            using var referenceLayout = GetTextLayout(format, "Cum. Delta / Volumem");
             float totalHeight = 0f;
             float xOffset = 5;
 
@@ -1482,7 +1486,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             bool isBigEnough = Math.Abs(GetCellRectangle(chartControl, chartScale, 1, LadderTickSize).Height) > 5;
             var decimalDigits = GetPriceDecimalPlaces(LadderTickSize);
             var orderedByVolume = currentSession.VolumeProfile;
-            var sizeLayout = _textLayoutFactory.GetTextLayout(LadderFont, currentSession.TotalVolume.ToString());
+            using var sizeLayout = _textLayoutFactory.GetTextLayout(LadderFont, currentSession.TotalVolume.ToString());
             using (var bidBrush = VolumeProfileBidBrush.ToDxBrush(RenderTarget))
             using (var askBrush = VolumeProfileAskBrush.ToDxBrush(RenderTarget))
             using (var gridBrush = GridColor.ToDxBrush(RenderTarget))
@@ -1500,7 +1504,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                 // no volume traded.
                 for (var key = Math.Min(_processor.RoundToTickSize(chartScale.MinValue), orderedByVolume.Keys.Min()); key <= Math.Max(_processor.RoundToTickSize(chartScale.MaxValue + LadderTickSize), orderedByVolume.Keys.Max()); key += (decimal)LadderTickSize)
                 {
-                    var size = _textLayoutFactory.GetTextLayout(LadderFont, chartScale.MaxValue.ToString("F" + decimalDigits));
+                    using var size = _textLayoutFactory.GetTextLayout(LadderFont, chartScale.MaxValue.ToString("F" + decimalDigits));
                     var posCell = GetCellRectangle(chartControl, chartScale, 1, (double)key);
 
                     var priceCell = new RectangleF(chartControl.CanvasLeft, posCell.Top, VolumeProfileDisplayPrices ? size.Metrics.Width + 10f : 0f, posCell.Height);
@@ -1510,7 +1514,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     double vol = row.Volume / currentSession.MaxVolume;
                     // The column is sized for the largest volume with a space on each side, so
                     // every row's text fits.
-                    var sizeLayoutMax = _textLayoutFactory.GetTextLayout(LadderFont, " " + currentSession.MaxVolume.ToString()+ " ");
+                    using var sizeLayoutMax = _textLayoutFactory.GetTextLayout(LadderFont, " " + currentSession.MaxVolume.ToString()+ " ");
                     using (var volumeBrush2 = VolumeProfileTotalColor.CloneCurrentValue().ToDxBrush(RenderTarget))
                     {
                         volumeBrush2.Opacity = (float)vol;

@@ -101,8 +101,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             MaxBidInBar = Math.Max(barLadder.VolumeBid, MaxBidInBar);
 
             MaxCumDeltaInBar = Math.Max(Math.Abs(barLadder.DeltaCum), MaxCumDeltaInBar);
-            // Abs never goes below zero, so this minimum stays at its starting value of -1.
-            MinCumDeltaInBar = Math.Min(Math.Abs(barLadder.DeltaCum), MinCumDeltaInBar);
+            MinCumDeltaInBar = Math.Min(barLadder.DeltaCum, MinCumDeltaInBar);
 
             High = Math.Max(barLadder.High, High);
             Low = Math.Min(barLadder.Low, Low);

@@ -170,15 +170,23 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// </summary>
         public List<DrawZone> GetZonesForBar(int barIndex)
         {
-            List<DrawZone> result = new List<DrawZone>();
+            _zonesLock.EnterReadLock();
+            try
+            {
+                List<DrawZone> result = new List<DrawZone>();
 
-            if (_zonesFinalized.ContainsKey(barIndex))
-                result.AddRange(_zonesFinalized[barIndex]);
+                if (_zonesFinalized.ContainsKey(barIndex))
+                    result.AddRange(_zonesFinalized[barIndex]);
 
-            if (_zonesOpen.ContainsKey(barIndex))
-                result.AddRange(_zonesOpen[barIndex]);
+                if (_zonesOpen.ContainsKey(barIndex))
+                    result.AddRange(_zonesOpen[barIndex]);
             
-            return result;
+                return result;
+            }
+            finally
+            {
+                _zonesLock.ExitReadLock();
+            }
         }
 
         public void DrawZones(ChartControl chartControl, ChartScale chartScale)
@@ -279,9 +287,10 @@ namespace NinjaTrader.NinjaScript.Indicators
             // which may be frozen. The percentage becomes 0–1, so 40 gives 0.4.
             mediaBrush.Opacity = signalBoxOpacity / 100.0;
             // The Direct2D brush is made for the current RenderTarget and disposed right after the
-            // fill.
-            using (SharpDX.Direct2D1.Brush renderBrush = mediaBrush.ToDxBrush(_indicator.RenderTarget))
-                _indicator.RenderTarget.FillRectangle(new SharpDX.RectangleF(x1, y1, x2 - x1 - 1, y0 - y1), renderBrush);
+            // fill. OutlineOnly zones get no fill.
+            if (!Settings.OutlineOnly)
+                using (SharpDX.Direct2D1.Brush renderBrush = mediaBrush.ToDxBrush(_indicator.RenderTarget))
+                    _indicator.RenderTarget.FillRectangle(new SharpDX.RectangleF(x1, y1, x2 - x1 - 1, y0 - y1), renderBrush);
             //outline
             if (Settings.OutlineOnly)
             {

@@ -28,7 +28,7 @@ namespace SelmeRen.Tests
         /// Both constructors read WPF brushes, which cannot load here, so the fields that the zone
         /// bookkeeping uses are set as the constructor sets them.
         /// </summary>
-        private static ZoneManager2 NewZoneManager(Indicator indicator, LevelDrawMode drawMode, int zoneSize)
+        internal static ZoneManager2 NewZoneManager(Indicator indicator, LevelDrawMode drawMode, int zoneSize)
         {
             var zones = (ZoneManager2)RuntimeHelpers.GetUninitializedObject(typeof(ZoneManager2));
             void Set(string field, object value) => typeof(ZoneManager2).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(zones, value);
