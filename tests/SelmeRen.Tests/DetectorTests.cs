@@ -26,6 +26,7 @@ namespace SelmeRen.Tests
         private readonly OrderflowProcessorAgg _processor;
         private readonly Dictionary<string, ZoneManagerSettings> _featureSettings = new Dictionary<string, ZoneManagerSettings>();
         private readonly List<ZoneManager2> _allZones = new List<ZoneManager2>();
+        private readonly Dictionary<string, Series<double>> _allSeries = new Dictionary<string, Series<double>>();
 
         public DetectorTests()
         {
@@ -39,7 +40,7 @@ namespace SelmeRen.Tests
             Set(typeof(Indicator), "<Values>k__BackingField", new List<Series<double>>());
             Set(typeof(FootprintIndicator), "_featureSettings", _featureSettings);
             Set(typeof(FootprintIndicator), "_allZones", _allZones);
-            Set(typeof(FootprintIndicator), "_allSeries", new Dictionary<string, Series<double>>());
+            Set(typeof(FootprintIndicator), "_allSeries", _allSeries);
             foreach (var feature in new[] { "Stacked Imbalance", "Inverse Imbalance", "Garsavex Ratio Px Defense", "Garsavex Ratio Px Exhaustion", "RestingLiquidity" })
             {
                 _featureSettings[feature] = new ZoneManagerSettings { Order = _allZones.Count };
@@ -59,8 +60,7 @@ namespace SelmeRen.Tests
 
         private void Series(string id)
         {
-            var allSeries = (Dictionary<string, Series<double>>)typeof(FootprintIndicator).GetField("_allSeries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_indicator);
-            allSeries[id] = new Series<double>(_indicator, MaximumBarsLookBack.Infinite);
+            _allSeries[id] = new Series<double>(_indicator, MaximumBarsLookBack.Infinite);
             _indicator.Values.Add(new Series<double>(_indicator, MaximumBarsLookBack.Infinite));
             _indicator.Values.Add(new Series<double>(_indicator, MaximumBarsLookBack.Infinite));
         }
