@@ -460,7 +460,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // against zero
                     BarLadder[price].VolumeAsk > 0 && BarLadder[price - _tickSize].VolumeBid == 0
                     // against nonzero
-                    || BarLadder[price - _tickSize].VolumeBid > 0 && ((double)BarLadder[price].VolumeAsk / (double)BarLadder[price - _tickSize].VolumeBid) >= (double)threshold / 100.0;
+                    || BarLadder[price - _tickSize].VolumeBid > 0 && ((double)BarLadder[price].VolumeAsk / BarLadder[price - _tickSize].VolumeBid) >= threshold / 100.0;
             }
 
             return false;
@@ -478,7 +478,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // against zero
                     BarLadder[price].VolumeBid > 0 && BarLadder[price + _tickSize].VolumeAsk == 0
                     // against nonzero
-                    || BarLadder[price + _tickSize].VolumeAsk > 0 && ((double)BarLadder[price].VolumeBid / (double)BarLadder[price + _tickSize].VolumeAsk) >= (double)threshold / 100.0;
+                    || BarLadder[price + _tickSize].VolumeAsk > 0 && ((double)BarLadder[price].VolumeBid / BarLadder[price + _tickSize].VolumeAsk) >= threshold / 100.0;
             }
 
             return false;
@@ -502,7 +502,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // against zero
                     BarLadder[price].VolumeAsk > 0 && BarLadder[price - _tickSize].VolumeBid == 0
                     // against nonzero
-                    || BarLadder[price - _tickSize].VolumeBid > 0 && ((double)BarLadder[price].VolumeAsk / (double)BarLadder[price - _tickSize].VolumeBid) >= (double)_imbalanceInPercent / 100.0;
+                    || BarLadder[price - _tickSize].VolumeBid > 0 && ((double)BarLadder[price].VolumeAsk / BarLadder[price - _tickSize].VolumeBid) >= _imbalanceInPercent / 100.0;
             }
 
             return false;
@@ -516,7 +516,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // against zero
                     BarLadder[price].VolumeBid > 0 && BarLadder[price + _tickSize].VolumeAsk == 0
                     // against nonzero
-                    || BarLadder[price + _tickSize].VolumeAsk > 0 && ((double)BarLadder[price].VolumeBid / (double)BarLadder[price + _tickSize].VolumeAsk) >= (double)_imbalanceInPercent / 100.0;
+                    || BarLadder[price + _tickSize].VolumeAsk > 0 && ((double)BarLadder[price].VolumeBid / BarLadder[price + _tickSize].VolumeAsk) >= _imbalanceInPercent / 100.0;
             }
 
             return false;
@@ -534,7 +534,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // against zero
                     BarLadder[price].VolumeAsk > minVolumeAgainstZero && BarLadder[price - _tickSize].VolumeBid == 0
                     // against nonzero
-                    || BarLadder[price - _tickSize].VolumeBid > 0 && ((double)BarLadder[price].VolumeAsk / (double)BarLadder[price - _tickSize].VolumeBid) >= (double)_imbalanceInPercent / 100.0;
+                    || BarLadder[price - _tickSize].VolumeBid > 0 && ((double)BarLadder[price].VolumeAsk / BarLadder[price - _tickSize].VolumeBid) >= _imbalanceInPercent / 100.0;
             }
 
             return false;
@@ -548,7 +548,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // against zero
                     BarLadder[price].VolumeBid > minVolumeAgainstZero && BarLadder[price + _tickSize].VolumeAsk == 0
                     // against nonzero
-                    || BarLadder[price + _tickSize].VolumeAsk > 0 && ((double)BarLadder[price].VolumeBid / (double)BarLadder[price + _tickSize].VolumeAsk) >= (double)_imbalanceInPercent / 100.0;
+                    || BarLadder[price + _tickSize].VolumeAsk > 0 && ((double)BarLadder[price].VolumeBid / BarLadder[price + _tickSize].VolumeAsk) >= _imbalanceInPercent / 100.0;
             }
 
             return false;
@@ -561,7 +561,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         public virtual bool CheckAskImbalanceWithZero(decimal price)
         {
             return BarLadder.ContainsValue(price - _tickSize)
-                && ((double)BarLadder[price].VolumeAsk / (double)Math.Max(1, BarLadder[price - _tickSize].VolumeBid)) * 100.0 >= _imbalanceInPercent;
+                && ((double)BarLadder[price].VolumeAsk / Math.Max(1, BarLadder[price - _tickSize].VolumeBid)) * 100.0 >= _imbalanceInPercent;
         }
 
         /// <summary>
@@ -571,20 +571,20 @@ namespace NinjaTrader.NinjaScript.Indicators
         {
             return BarLadder.ContainsValue(price - _tickSize)
                 && BarLadder[price - _tickSize].VolumeBid > 0
-                && ((double)BarLadder[price].VolumeAsk / (double)BarLadder[price - _tickSize].VolumeBid) * 100.0 >= _imbalanceInPercent;
+                && ((double)BarLadder[price].VolumeAsk / BarLadder[price - _tickSize].VolumeBid) * 100.0 >= _imbalanceInPercent;
         }
 
         public virtual bool CheckBidImbalanceWithZero(decimal price)
         {
             return BarLadder.ContainsValue(price + _tickSize)
-                && ((double)BarLadder[price].VolumeBid / (double)Math.Max(1, BarLadder[price + _tickSize].VolumeAsk)) * 100.0 >= _imbalanceInPercent;
+                && ((double)BarLadder[price].VolumeBid / Math.Max(1, BarLadder[price + _tickSize].VolumeAsk)) * 100.0 >= _imbalanceInPercent;
         }
 
         public virtual bool CheckBidImbalanceWithoutZero(decimal price)
         {
             return BarLadder.ContainsValue(price + _tickSize)
                 && BarLadder[price + _tickSize].VolumeAsk > 0
-                && ((double)BarLadder[price].VolumeBid / (double)BarLadder[price + _tickSize].VolumeAsk) * 100.0 >= _imbalanceInPercent;
+                && ((double)BarLadder[price].VolumeBid / BarLadder[price + _tickSize].VolumeAsk) * 100.0 >= _imbalanceInPercent;
         }
 
         /// <summary>
@@ -596,7 +596,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             if (BarLadder.ContainsValue(price - _tickSize) && BarLadder[price].VolumeAsk >= Math.Max(minDifference, minVolume))
             {
                 return BarLadder[price].VolumeAsk > 0 && BarLadder[price - _tickSize].VolumeBid == 0
-                    || (BarLadder[price - _tickSize].VolumeBid > 0 && BarLadder[price].VolumeAsk - BarLadder[price - _tickSize].VolumeBid >= minDifference && ((double)BarLadder[price].VolumeAsk / (double)BarLadder[price - _tickSize].VolumeBid) >= (double)_imbalanceInPercent / 100.0);
+                    || (BarLadder[price - _tickSize].VolumeBid > 0 && BarLadder[price].VolumeAsk - BarLadder[price - _tickSize].VolumeBid >= minDifference && ((double)BarLadder[price].VolumeAsk / BarLadder[price - _tickSize].VolumeBid) >= _imbalanceInPercent / 100.0);
             }
 
             return false;
@@ -607,7 +607,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             if (BarLadder.ContainsValue(price + _tickSize) && BarLadder[price].VolumeBid >= Math.Max(minDifference, minVolume))
             {
                 return BarLadder[price].VolumeBid > 0 && BarLadder[price + _tickSize].VolumeAsk == 0
-                    || (BarLadder[price + _tickSize].VolumeAsk > 0 && BarLadder[price].VolumeBid - BarLadder[price + _tickSize].VolumeAsk >= minDifference && ((double)BarLadder[price].VolumeBid / (double)BarLadder[price + _tickSize].VolumeAsk) >= (double)_imbalanceInPercent / 100.0);
+                    || (BarLadder[price + _tickSize].VolumeAsk > 0 && BarLadder[price].VolumeBid - BarLadder[price + _tickSize].VolumeAsk >= minDifference && ((double)BarLadder[price].VolumeBid / BarLadder[price + _tickSize].VolumeAsk) >= _imbalanceInPercent / 100.0);
             }
 
             return false;

@@ -11,7 +11,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// </summary>
 		public static int Ticks(double price1, double price2, double tickSize)
         {
-            return (int)Math.Round(Math.Abs((double)price1 - (double)price2) / tickSize);
+            return (int)Math.Round(Math.Abs(price1 - price2) / tickSize);
         }
 
 		public static int Ticks(decimal price1, double price2, double tickSize)

@@ -1339,7 +1339,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             else
             {
                 var deltaByVol = (double)0;
-                edText(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha((double)0, currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
+                edText(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(0, currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
             }
             edText(DisplaySummaryPanelCumDelta, IMTools.FormatNumber(data.DeltaCum, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(Math.Abs(data.DeltaCum), currentSession.MaxCumDeltaInBar), data.DeltaCum >= 0 ? SummaryAskColor : SummaryBidColor);
             edText(DisplaySummaryPanelMinDelta, IMTools.FormatNumber(data.DeltaMin, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.DeltaMin, currentSession.MinMinDeltaInBar), minDeltaBrush);
@@ -1528,7 +1528,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                         var proportionCell = new RectangleF(volCell.X, volCell.Top, BidAskHistogramSize, volCell.Height);
                         // Remembers the widest profile seen so far; DrawSummaryHeader uses it as
                         // the header's minimum width.
-                        _volumeProfileWidth = (int)Math.Max((float)_volumeProfileWidth, proportionCell.Right - chartControl.CanvasLeft);
+                        _volumeProfileWidth = (int)Math.Max(_volumeProfileWidth, proportionCell.Right - chartControl.CanvasLeft);
 
                         var volBidRect = volCell;
                         var volAskRect = volBidRect;

@@ -126,7 +126,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             }			
 			// The indexer returns a shared empty row for an unseen price, so this works even when
 			// no branch above created the cell.
-			MaxVolume = Math.Max(MaxVolume, (double)VolumeProfile[price].Volume);
+			MaxVolume = Math.Max(MaxVolume, VolumeProfile[price].Volume);
 			// Delta divergences
 			if(barLadder.High == High && barLadder.IsDownBar && barLadder.Delta < 0)
 			{

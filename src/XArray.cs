@@ -125,7 +125,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         
         public decimal KeyToDecimal(long idx)
         {
-        	return (decimal)idx * Step;
+        	return idx * Step;
         }
         
         public IList<decimal> Keys
