@@ -1196,7 +1196,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             float totalHeight = 0f;
             double xOffset = 5;
 
-            Action<bool, string> edText = (enabled, text) =>
+            Action<bool, string> drawRow = (enabled, text) =>
             {
                 if (enabled)
                 {
@@ -1225,15 +1225,15 @@ namespace NinjaTrader.NinjaScript.Indicators
 
             // Keep this order the same as in DrawSummaryData, or labels and values end up on
             // different rows.
-            edText(DisplaySummaryPanelTotalVolume, "Cum.Volume");
-            edText(DisplaySummaryPanelBarVolume, "Volume");
-            edText(DisplaySummaryPanelCumDeltaByVolume, "Delta / Volume");
-            edText(DisplaySummaryPanelCumDelta, "Cum. Delta");
-            edText(DisplaySummaryPanelMinDelta, "Min. Delta");
-            edText(DisplaySummaryPanelMaxDelta, "Max. Delta");
-            edText(DisplaySummaryPanelDelta, "Delta");
-            edText(DisplaySummaryPanelBid, "Bid");
-            edText(DisplaySummaryPanelAsk, "Ask");
+            drawRow(DisplaySummaryPanelTotalVolume, "Cum.Volume");
+            drawRow(DisplaySummaryPanelBarVolume, "Volume");
+            drawRow(DisplaySummaryPanelCumDeltaByVolume, "Delta / Volume");
+            drawRow(DisplaySummaryPanelCumDelta, "Cum. Delta");
+            drawRow(DisplaySummaryPanelMinDelta, "Min. Delta");
+            drawRow(DisplaySummaryPanelMaxDelta, "Max. Delta");
+            drawRow(DisplaySummaryPanelDelta, "Delta");
+            drawRow(DisplaySummaryPanelBid, "Bid");
+            drawRow(DisplaySummaryPanelAsk, "Ask");
             // Stores how much price range the header stack covers at the bottom of the panel.
             // OnCalculateMinMax uses it to lower the scale so bars are not hidden under the
             // summary rows. It holds the value from the last render.
@@ -1247,7 +1247,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             float totalHeight = 0f;
             float xOffset = 5;
 
-            Action<bool, string, double, Brush> edText = (enabled, text, alpha, brush) =>
+            Action<bool, string, double, Brush> drawRow = (enabled, text, alpha, brush) =>
             {
                 if (enabled)
                 {
@@ -1257,9 +1257,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 
                     // Fill with the chart background first so the translucent colour below is
                     // blended over a known base, not over the candles.
-                    using (var bgBrush2 = new SharpDX.Direct2D1.SolidColorBrush(RenderTarget, bgColor))
+                    using (var bgBrush = new SharpDX.Direct2D1.SolidColorBrush(RenderTarget, bgColor))
                     {
-                        RenderTarget.FillRectangle(outerCell, bgBrush2);
+                        RenderTarget.FillRectangle(outerCell, bgBrush);
                     }
                     // Alpha arrives as a fraction; 0.5 becomes 127 and 1.0 becomes 255.
                     byte alphaByte = (byte)(alpha * 255);
@@ -1328,27 +1328,27 @@ namespace NinjaTrader.NinjaScript.Indicators
             #endregion
 
             // Each value's shading comes from its ratio to the session's highest matching figure.
-            edText(DisplaySummaryPanelTotalVolume, IMTools.FormatNumber(data.VolumeCum, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.VolumeCum, currentSession.TotalVolume), SummaryVolumeColor);
-            edText(DisplaySummaryPanelBarVolume, IMTools.FormatNumber(data.Volume, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.Volume, currentSession.MaxVolumeInBar), SummaryVolumeColor);
+            drawRow(DisplaySummaryPanelTotalVolume, IMTools.FormatNumber(data.VolumeCum, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.VolumeCum, currentSession.TotalVolume), SummaryVolumeColor);
+            drawRow(DisplaySummaryPanelBarVolume, IMTools.FormatNumber(data.Volume, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.Volume, currentSession.MaxVolumeInBar), SummaryVolumeColor);
             // Zero volume is shown as 0 % so the ratio is not divided by zero.
             if (data.Volume != 0)
             {
                 var deltaByVol = (double)data.Delta / data.Volume;
-                edText(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(Math.Abs(deltaByVol), currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
+                drawRow(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(Math.Abs(deltaByVol), currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
             }
             else
             {
                 var deltaByVol = (double)0;
-                edText(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(0, currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
+                drawRow(DisplaySummaryPanelCumDeltaByVolume, deltaByVol.ToString("P2"), _summaryAlphaCalculator.GetAlpha(0, currentSession.MaxDeltaByVolume), deltaByVolumeBrush);
             }
-            edText(DisplaySummaryPanelCumDelta, IMTools.FormatNumber(data.DeltaCum, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(Math.Abs(data.DeltaCum), currentSession.MaxCumDeltaInBar), data.DeltaCum >= 0 ? SummaryAskColor : SummaryBidColor);
-            edText(DisplaySummaryPanelMinDelta, IMTools.FormatNumber(data.DeltaMin, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.DeltaMin, currentSession.MinMinDeltaInBar), minDeltaBrush);
-            edText(DisplaySummaryPanelMaxDelta, IMTools.FormatNumber(data.DeltaMax, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.DeltaMax, currentSession.MaxMaxDeltaInBar), maxDeltaBrush);
+            drawRow(DisplaySummaryPanelCumDelta, IMTools.FormatNumber(data.DeltaCum, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(Math.Abs(data.DeltaCum), currentSession.MaxCumDeltaInBar), data.DeltaCum >= 0 ? SummaryAskColor : SummaryBidColor);
+            drawRow(DisplaySummaryPanelMinDelta, IMTools.FormatNumber(data.DeltaMin, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.DeltaMin, currentSession.MinMinDeltaInBar), minDeltaBrush);
+            drawRow(DisplaySummaryPanelMaxDelta, IMTools.FormatNumber(data.DeltaMax, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.DeltaMax, currentSession.MaxMaxDeltaInBar), maxDeltaBrush);
             // Delta is scaled against the session's largest max delta when positive and the
             // largest min delta when negative, so both signs fill their full range.
-            edText(DisplaySummaryPanelDelta, IMTools.FormatNumber(data.Delta, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(Math.Abs(data.Delta), data.Delta >= 0 ? Math.Abs(currentSession.MaxMaxDeltaInBar) : Math.Abs(currentSession.MinMinDeltaInBar)), deltaBrush);
-            edText(DisplaySummaryPanelBid, IMTools.FormatNumber(data.VolumeBid, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.VolumeBid, currentSession.MaxBidInBar), SummaryBidColor);
-            edText(DisplaySummaryPanelAsk, IMTools.FormatNumber(data.VolumeAsk, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.VolumeAsk, currentSession.MaxAskInBar), SummaryAskColor);
+            drawRow(DisplaySummaryPanelDelta, IMTools.FormatNumber(data.Delta, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(Math.Abs(data.Delta), data.Delta >= 0 ? Math.Abs(currentSession.MaxMaxDeltaInBar) : Math.Abs(currentSession.MinMinDeltaInBar)), deltaBrush);
+            drawRow(DisplaySummaryPanelBid, IMTools.FormatNumber(data.VolumeBid, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.VolumeBid, currentSession.MaxBidInBar), SummaryBidColor);
+            drawRow(DisplaySummaryPanelAsk, IMTools.FormatNumber(data.VolumeAsk, UseKiloFormat, DisplayCryptoVolume), _summaryAlphaCalculator.GetAlpha(data.VolumeAsk, currentSession.MaxAskInBar), SummaryAskColor);
         }
 
         public override void OnCalculateMinMax()

@@ -151,8 +151,8 @@ namespace NinjaTrader.NinjaScript.Indicators
                     return;
 
                 // Fixed ends the zone _boxSize bars after it starts, counting the start bar:
-                // start 100 with size 3 ends at 102. Other modes use -1, meaning open-ended.
-                int barIndexFinish = _drawMode == LevelDrawMode.Fixed ? barIndexStart + _boxSize - 1 : -1;
+                // start 100 with size 3 ends at 102. Other modes leave it open (OpenEnd).
+                int barIndexFinish = _drawMode == LevelDrawMode.Fixed ? barIndexStart + _boxSize - 1 : DrawZone.OpenEnd;
                 DrawZone zone = new DrawZone(low, high, barIndexStart, barIndexFinish, isAsk, null);
                 _currentZones.Add(zone);
                 // Stores the list again because SetLastBarZones removed the key while the list was
@@ -238,11 +238,11 @@ namespace NinjaTrader.NinjaScript.Indicators
                     var zones = barZones[barIndex];
                     foreach (var zone in zones)
                     {
-                        if (zone.BarIndexEnd != -1 && zone.BarIndexEnd < _indicator.ChartBars.FromIndex - 1)
+                        if (zone.BarIndexEnd != DrawZone.OpenEnd && zone.BarIndexEnd < _indicator.ChartBars.FromIndex - 1)
                             continue;
 
                         int barIndexEnd = zone.BarIndexEnd;
-                        if (zone.BarIndexEnd == -1)
+                        if (zone.BarIndexEnd == DrawZone.OpenEnd)
                             barIndexEnd = _indicator.ChartBars.ToIndex;
                         // Width is counted from the shifted start, so the right edge still lands
                         // on the end bar: start 100, offset 1 and end 105 give idx 101 and width
