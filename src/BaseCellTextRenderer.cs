@@ -568,10 +568,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 			var open = chartBars.Bars.GetOpen(idx);
 			var close = chartBars.Bars.GetClose(idx);
 			var cellHigh = _cellRectangleCalculator.GetCellRectangle(chartControl, chartScale, chartBars, idx, chartBars.Bars.GetHigh(idx));
-			var cellLow = _cellRectangleCalculator.GetCellRectangle(chartControl, chartScale, chartBars, idx, chartBars.Bars.GetLow(idx));
 			var cellOpen = _cellRectangleCalculator.GetCellRectangle(chartControl, chartScale, chartBars, idx, open);
 			var cellClose = _cellRectangleCalculator.GetCellRectangle(chartControl, chartScale, chartBars, idx, close);
-			var middleX = (cellHigh.Left + cellHigh.Right) / 2;
 
 			if (Math.Abs(close - open) < 0.000001)
 			{
