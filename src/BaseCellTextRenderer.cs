@@ -495,7 +495,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		private readonly IFootprintChartSettings _settings;
 		private readonly CellRectangleCalculator _cellRectangleCalculator;
 		private readonly ICellTextRenderer _cellTextRenderer;
-		private readonly ICellBackgroundRenderer _cellBacgroundRenderer;
+		private readonly ICellBackgroundRenderer _cellBackgroundRenderer;
 		private readonly IAlphaCalculator _alphaCalculator;
 
 		public BarRenderer(IFootprintChartSettings settings, double tickSize, RendererType rendererType,
@@ -530,15 +530,15 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				// Any background type not listed below gets the market profile background.
 				default:
-					_cellBacgroundRenderer = new MarketProfileBackgroundRenderer(settings);
+					_cellBackgroundRenderer = new MarketProfileBackgroundRenderer(settings);
 					break;
 
 				case CellBackgroundRendererType.RelativeVolume:
-					_cellBacgroundRenderer = new RelativeVolumeBackgroundRenderer(settings, alphaCalculator);
+					_cellBackgroundRenderer = new RelativeVolumeBackgroundRenderer(settings, alphaCalculator);
 					break;
 
 				case CellBackgroundRendererType.RelativeVolumeWithVolumeBg:
-					_cellBacgroundRenderer = new RelativeVolumeBackgroundRendererVolumeBg(settings, alphaCalculator);
+					_cellBackgroundRenderer = new RelativeVolumeBackgroundRendererVolumeBg(settings, alphaCalculator);
 					break;
 			}
 		}
@@ -546,7 +546,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		public void RenderCell(RenderTarget renderTarget, LadderRow row, RectangleF cell, bool bidImbalance, bool askImbalance, SessionData sessionData)
 		{
 			// The background is drawn before the text so the text paints over it.
-			_cellBacgroundRenderer.RenderBackground(renderTarget, row, cell, sessionData);
+			_cellBackgroundRenderer.RenderBackground(renderTarget, row, cell, sessionData);
 
 			// The text is moved right past the bar column of FixedBarWidth plus one pixel, so it
 			// never overlaps the bar body drawn in that column.
@@ -626,7 +626,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 		public void RenderCell(RenderTarget renderTarget, LadderRow row, RectangleF cell, bool bidImbalance, bool askImbalance, SessionData sessionData, FontOverride fontOverride)
 		{
-			_cellBacgroundRenderer.RenderBackground(renderTarget, row, cell, sessionData);
+			_cellBackgroundRenderer.RenderBackground(renderTarget, row, cell, sessionData);
 
 			var textArea = GetTextArea(cell);
 

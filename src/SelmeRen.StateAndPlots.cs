@@ -4,8 +4,8 @@
  * Configure, CreateZones gives each feature its Order (its position in _featureList) and a zone
  * manager. SetValue and SetFixedValue then use that Order to find the feature's plot pair, so they
  * only work after Configure, and only while the registration order and the list order stay the
- * same. DrawPoc outlines the top three volume rows of a bar, and MyMin and MyMax scan a series
- * backwards over a look-back window.
+ * same. DrawPoc outlines the top three volume rows of a bar, and MinOverLookBack and
+ * MaxOverLookBack scan a series backwards over a look-back window.
  */
 using System;
 using System.Linq;
@@ -647,7 +647,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 		#region Helpers
 
-		private double MyMin(ISeries<double> series, int lookBack, int startIndex)
+		private double MinOverLookBack(ISeries<double> series, int lookBack, int startIndex)
 		{
 			// Returns the smallest value among the lookBack values ending at absolute index
 			// startIndex, moving back toward index 0. Example: lookBack 3 and startIndex 10 read
@@ -674,9 +674,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 			return result;
 		}
 
-		private double MyMax(ISeries<double> series, int lookBack, int startIndex)
+		private double MaxOverLookBack(ISeries<double> series, int lookBack, int startIndex)
 		{
-			// Mirrors MyMin. It returns the largest value in the same window, and double.MinValue
+			// Mirrors MinOverLookBack. It returns the largest value in the same window, and double.MinValue
 			// when the window is empty.
 			if (lookBack == 0)
 			{

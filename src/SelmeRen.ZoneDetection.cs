@@ -97,7 +97,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// Runs every detector for one bar. Each detector looks up its zone manager by the Order of
         /// its feature settings, so every feature name used here must exist in _featureSettings.
         /// </summary>
-        protected override void DetectZones2()
+        protected override void DetectZones()
         {
             int actualCurrentBarInUse = CurrentBar;
             int barsAgoDiff = 0;

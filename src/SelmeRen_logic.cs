@@ -699,7 +699,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				{
 					// The bar must reach the high of the previous _lookBackBars[i] bars, with the
 					// bar itself excluded by barIndex - 1.
-					if (High.GetValueAt(barIndex) >= MyMax(High, _lookBackBars[i], barIndex-1) && barData.IsDownBar)
+					if (High.GetValueAt(barIndex) >= MaxOverLookBack(High, _lookBackBars[i], barIndex-1) && barData.IsDownBar)
 					{
 						// Distance from the high to the POC in ticks, rounded to six decimals to
 						// absorb tick-size fractions. It must be at most _POCDistance[i] - 1.
@@ -716,7 +716,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 						}
 					}
 					
-					if (Low.GetValueAt(barIndex) <= MyMin(Low, _lookBackBars[i], barIndex-1) && barData.IsUpBar)
+					if (Low.GetValueAt(barIndex) <= MinOverLookBack(Low, _lookBackBars[i], barIndex-1) && barData.IsUpBar)
 					{
 						if (Math.Round((barData.PocPrice - (decimal)Low.GetValueAt(barIndex)) / (decimal)LadderTickSize, 6) <= (_POCDistance[i]-1))
 						{

@@ -864,7 +864,7 @@ namespace NinjaTrader.NinjaScript.Indicators
             _processor.OnBarUpdate();
         }
 
-        protected virtual void DetectZones2()
+        protected virtual void DetectZones()
         {
         }
         
@@ -889,7 +889,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     DetectUnfinishedBusinessOnBarClose(marketDataUpdate);
                 }
 
-                DetectZones2();
+                DetectZones();
             }
             catch (Exception e)
             {

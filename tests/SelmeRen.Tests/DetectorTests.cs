@@ -17,7 +17,7 @@ namespace SelmeRen.Tests
     /// The indicator's defaults are WPF brushes, which cannot load here, so the detectors run on an
     /// indicator whose fields are set as its Configure and DataLoaded states set them, for the
     /// features under test. Trades go through the processor; each detector then runs on the bar
-    /// as DetectZones2 runs it, after the bar's values are reset and the zone managers updated.
+    /// as DetectZones runs it, after the bar's values are reset and the zone managers updated.
     /// </summary>
     public class DetectorTests
     {
