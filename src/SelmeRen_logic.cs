@@ -64,16 +64,16 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				long maxVolumeAsk = long.MinValue;
 				decimal price = 0.0m;
-				foreach( var mkeys in ladderList )
+				foreach( var ladderPrice in ladderList )
 				{
 					// At the end, the price belongs to the price with the biggest single ask volume.
-					if( barData.BarLadder[mkeys].VolumeAsk >= RestingLiquidityThreshold && previousBarData.BarLadder[mkeys].VolumeAsk >= RestingLiquidityThreshold )
+					if( barData.BarLadder[ladderPrice].VolumeAsk >= RestingLiquidityThreshold && previousBarData.BarLadder[ladderPrice].VolumeAsk >= RestingLiquidityThreshold )
 					{
 						// Strict greater-than keeps the first of equal maxima in key order.
-						if(barData.BarLadder[mkeys].VolumeAsk > maxVolumeAsk)
+						if(barData.BarLadder[ladderPrice].VolumeAsk > maxVolumeAsk)
 						{
-							maxVolumeAsk = barData.BarLadder[mkeys].VolumeAsk;
-							price = mkeys;
+							maxVolumeAsk = barData.BarLadder[ladderPrice].VolumeAsk;
+							price = ladderPrice;
 						}
 					}
 				}
@@ -94,15 +94,15 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				long maxVolumeBid = long.MinValue;
 				decimal price = 0.0m;
-				foreach( var mkeys in ladderList )
+				foreach( var ladderPrice in ladderList )
 				{
 					// At the end, the price belongs to the price with the biggest single bid volume.
-					if( barData.BarLadder[mkeys].VolumeBid >= RestingLiquidityThreshold && previousBarData.BarLadder[mkeys].VolumeBid >= RestingLiquidityThreshold )
+					if( barData.BarLadder[ladderPrice].VolumeBid >= RestingLiquidityThreshold && previousBarData.BarLadder[ladderPrice].VolumeBid >= RestingLiquidityThreshold )
 					{
-						if(barData.BarLadder[mkeys].VolumeBid > maxVolumeBid)
+						if(barData.BarLadder[ladderPrice].VolumeBid > maxVolumeBid)
 						{
-							maxVolumeBid = barData.BarLadder[mkeys].VolumeBid;
-							price = mkeys;
+							maxVolumeBid = barData.BarLadder[ladderPrice].VolumeBid;
+							price = ladderPrice;
 						}
 					}
 				}
@@ -151,16 +151,16 @@ namespace NinjaTrader.NinjaScript.Indicators
  		    
             // Buy and sell runs are tracked independently in one pass, so a price can extend both
             // runs at once.
-            foreach (var mkey in ladderList)
+            foreach (var ladderPrice in ladderList)
             {
             	// BUY CLUSTER
-                if (barData.BarLadder[mkey].VolumeAsk >= VerticalLiquidityThreshold)
+                if (barData.BarLadder[ladderPrice].VolumeAsk >= VerticalLiquidityThreshold)
                 {
                     if (!isBuyCluster)
                     {
                         // Start of a cluster
                         isBuyCluster = true;
-                        priceEndVl = mkey;
+                        priceEndVl = ladderPrice;
                         // tickCountVl counts prices in the buy run. Runs are counted in keys, not
                         // in price distance, so a gap in the ladder does not break a run.
                         tickCountVl = 1;
@@ -175,7 +175,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                         // The run ended at the previous key. One tick below the current key is
                         // used as its top. Example: run starts at 100.00, tick 0.25, breaks at
                         // 101.00, so the zone is 100.00 to 100.75.
-                        zones.AddZone(priceEndVl, mkey - (decimal)LadderTickSize, barIndex);
+                        zones.AddZone(priceEndVl, ladderPrice - (decimal)LadderTickSize, barIndex);
                         SetValue(FeatureVerticalLiquidity, FeatureBuy, barData.Low, false, barIndex);
                     }
 
@@ -186,13 +186,13 @@ namespace NinjaTrader.NinjaScript.Indicators
                     tickCountVl = 0;
                 }
                  // SELL CLUSTER
-                if (barData.BarLadder[mkey].VolumeBid >= VerticalLiquidityThreshold)
+                if (barData.BarLadder[ladderPrice].VolumeBid >= VerticalLiquidityThreshold)
                 {
                     if (!isSellCluster)
                     {
                         // Start of a cluster
                         isSellCluster = true;
-                        priceStartVl = mkey;
+                        priceStartVl = ladderPrice;
                         resultsVl = 1;
                     }
                     else {resultsVl++;}
@@ -203,7 +203,7 @@ namespace NinjaTrader.NinjaScript.Indicators
                     if (isSellCluster && VerticalLiquidityClusterSize > 0 && resultsVl >= VerticalLiquidityClusterSize && barData.IsDownBar)
                     {
                         // Same one-tick-back end as the buy side.
-                        zones.AddZone(priceStartVl, mkey - (decimal)LadderTickSize, barIndex, true);
+                        zones.AddZone(priceStartVl, ladderPrice - (decimal)LadderTickSize, barIndex, true);
                         SetValue(FeatureVerticalLiquidity, FeatureSell, barData.High, true, barIndex);
                     }
 
@@ -429,7 +429,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			if (!DetectSwing(barIndex, barData, MarketSweepUseLookBack) ) { return; }
 			
 			var ladderList = new List<decimal>();
-			foreach (var mkeys in barData.BarLadder.Keys) { ladderList.Add(mkeys); }
+			foreach (var ladderPrice in barData.BarLadder.Keys) { ladderList.Add(ladderPrice); }
 			// Sorting makes the start-to-end distance positive regardless of key order.
 			ladderList.Sort();
 			
@@ -438,14 +438,14 @@ namespace NinjaTrader.NinjaScript.Indicators
 			
 			if(barData.IsUpBar)
 			{
-				foreach (var mkeys in ladderList) 
+				foreach (var ladderPrice in ladderList) 
 				{
-					LadderRow row = barData.BarLadder[mkeys];
+					LadderRow row = barData.BarLadder[ladderPrice];
 					
 					if (row.VolumeBid <= MarketSweepVolumeThreshold)
 					{
-						if (zoneStart == null) { zoneStart = mkeys; }
-						zoneEnd = mkeys;
+						if (zoneStart == null) { zoneStart = ladderPrice; }
+						zoneEnd = ladderPrice;
 					}
 					else
 					{
@@ -473,14 +473,14 @@ namespace NinjaTrader.NinjaScript.Indicators
 						
 			if(barData.IsDownBar)
 			{
-				foreach (var mkeys in ladderList) 
+				foreach (var ladderPrice in ladderList) 
 				{
-					LadderRow row = barData.BarLadder[mkeys];
+					LadderRow row = barData.BarLadder[ladderPrice];
 					
 					if (row.VolumeAsk <= MarketSweepVolumeThreshold)
 					{
-						if (zoneStart == null) { zoneStart = mkeys; }
-						zoneEnd = mkeys;
+						if (zoneStart == null) { zoneStart = ladderPrice; }
+						zoneEnd = ladderPrice;
 					}
 					else
 					{
@@ -579,16 +579,16 @@ namespace NinjaTrader.NinjaScript.Indicators
 			if(barData.IsDownBar)
 			{
 				prevVolumeBid = long.MaxValue;
-				foreach( var mkeys in ladderList )
+				foreach( var ladderPrice in ladderList )
 				{
 					// Bid volume must decrease from price to price.
-					LadderRow row = barData.BarLadder[mkeys];
+					LadderRow row = barData.BarLadder[ladderPrice];
 					// A strictly decreasing bid, from the first key onward, extends the run. An
 					// equal value breaks it.
 					if( row.VolumeBid < prevVolumeBid)
 					{
-						if (sequenceStart == null) { sequenceStart = mkeys; }
-						sequenceEnd = mkeys;
+						if (sequenceStart == null) { sequenceStart = ladderPrice; }
+						sequenceEnd = ladderPrice;
 						prevVolumeBid = row.VolumeBid;
 					}
 					else
@@ -618,16 +618,16 @@ namespace NinjaTrader.NinjaScript.Indicators
 			
 			if(barData.IsUpBar)
 			{				
-				foreach( var mkeys in ladderList )
+				foreach( var ladderPrice in ladderList )
 				{
 					// Ask volume must increase from price to price.
-					LadderRow row = barData.BarLadder[mkeys];
+					LadderRow row = barData.BarLadder[ladderPrice];
 					// Despite its name, on up bars this holds the previous ask volume. A strictly
 					// increasing ask extends the run.
 					if( row.VolumeAsk > prevVolumeBid)
 					{
-						if (sequenceStart == null) { sequenceStart = mkeys; }
-						sequenceEnd = mkeys;
+						if (sequenceStart == null) { sequenceStart = ladderPrice; }
+						sequenceEnd = ladderPrice;
 						prevVolumeBid = row.VolumeAsk;
 					}
 					else

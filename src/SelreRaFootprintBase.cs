@@ -1014,8 +1014,8 @@ namespace NinjaTrader.NinjaScript.Indicators
             var zones = new List<DrawZone>();
             var askseen = false;
             var bidseen = false;
-            var consequentBids = 0;
-            var consequentAsks = 0;
+            var consecutiveBids = 0;
+            var consecutiveAsks = 0;
             var clusterBidStart = 0m;
             var clusterAskStart = 0m;
             if (barData == null)
@@ -1043,11 +1043,11 @@ namespace NinjaTrader.NinjaScript.Indicators
                     {
                             askseen = true;
                             clusterAskStart = key;
-                        consequentAsks = 1;
+                        consecutiveAsks = 1;
                     }
                     else
                     {
-                            consequentAsks++;
+                            consecutiveAsks++;
                     }
                 }
                 else
@@ -1055,13 +1055,13 @@ namespace NinjaTrader.NinjaScript.Indicators
                     // A run ends at the first price without an imbalance, so the zone stops one
                     // tick below it. With size 3, ask imbalances at 100.00, 100.25 and 100.50, and
                     // none at 100.75, the zone is 100.00–100.50.
-                    if (consequentAsks >= clusterSize)
+                    if (consecutiveAsks >= clusterSize)
                     {
                             zones.Add(CreateCluster(clusterAskStart, key - (decimal)TickSize, idx, true, barData));
                         }
 
                         askseen = false;
-                        consequentAsks = 0;
+                        consecutiveAsks = 0;
                 }
 
                 // Ask and bid runs are tracked independently, so both can be open at the same
@@ -1072,32 +1072,32 @@ namespace NinjaTrader.NinjaScript.Indicators
                     {
                         bidseen = true;
                             clusterBidStart = key;
-                        consequentBids = 1;
+                        consecutiveBids = 1;
                     }
                     else
                     {
-                        consequentBids++;
+                        consecutiveBids++;
                     }
                 }
                 else
                 {
-                    if (consequentBids >= clusterSize)
+                    if (consecutiveBids >= clusterSize)
                     {
                             zones.Add(CreateCluster(clusterBidStart, key - (decimal)TickSize, idx, false, barData));
                         }
 
                     bidseen = false;
-                    consequentBids = 0;
+                    consecutiveBids = 0;
                 }
             }
 
             milestone = 4;
             // Runs still open at the top of the ladder end at the highest price.
-            if (consequentAsks >= clusterSize)
+            if (consecutiveAsks >= clusterSize)
             {
                     zones.Add(CreateCluster(clusterAskStart, sortedPrices.Last(), idx, true, barData));
                 }
-            if (consequentBids >= clusterSize)
+            if (consecutiveBids >= clusterSize)
             {
                     zones.Add(CreateCluster(clusterBidStart, sortedPrices.Last(), idx, false, barData));
                 }
@@ -1644,8 +1644,8 @@ namespace NinjaTrader.NinjaScript.Indicators
                 {
                     var askseen = false;
                     var bidseen = false;
-                    var consequentBids = 0;
-                    var consequentAsks = 0;
+                    var consecutiveBids = 0;
+                    var consecutiveAsks = 0;
                     var clusterBidStart = 0m;
                     var clusterAskStart = 0m;
                     var sortedPrices = new List<decimal>();
@@ -1662,22 +1662,22 @@ namespace NinjaTrader.NinjaScript.Indicators
                             {
                                 askseen = true;
                                 clusterAskStart = key;
-                                consequentAsks = 1;
+                                consecutiveAsks = 1;
                             }
                             else
                             {
-                                consequentAsks++;
+                                consecutiveAsks++;
                             }
                         }
                         else
                         {
-                            if (consequentAsks >= imbalanceClusterSize)
+                            if (consecutiveAsks >= imbalanceClusterSize)
                             {
                                 DrawZoneRectangle(chartControl, chartScale, clusterAskStart, key - (decimal)LadderTickSize, ImbalanceClusterBoxSize, idx, (SolidColorBrush)ImbalanceClusterAskColor, ImbalanceClusterOpacity, levelDrawMode);
                             }
 
                             askseen = false;
-                            consequentAsks = 0;
+                            consecutiveAsks = 0;
                         }
 
                         if (barData.CheckBidImbalance(key, minimalImbalanceVolume))
@@ -1686,31 +1686,31 @@ namespace NinjaTrader.NinjaScript.Indicators
                             {
                                 bidseen = true;
                                 clusterBidStart = key;
-                                consequentBids = 1;
+                                consecutiveBids = 1;
                             }
                             else
                             {
-                                consequentBids++;
+                                consecutiveBids++;
                             }
                         }
                         else
                         {
-                            if (consequentBids >= imbalanceClusterSize)
+                            if (consecutiveBids >= imbalanceClusterSize)
                             {
                                 DrawZoneRectangle(chartControl, chartScale, clusterBidStart, key - (decimal)LadderTickSize, ImbalanceClusterBoxSize, idx, (SolidColorBrush)ImbalanceClusterBidColor, ImbalanceClusterOpacity, levelDrawMode);
                             }
 
                             bidseen = false;
-                            consequentBids = 0;
+                            consecutiveBids = 0;
                         }
                     }
 
 
-                    if (consequentAsks >= imbalanceClusterSize)
+                    if (consecutiveAsks >= imbalanceClusterSize)
                     {
                         DrawZoneRectangle(chartControl, chartScale, clusterAskStart, sortedPrices.Last(), ImbalanceClusterBoxSize, idx, (SolidColorBrush)ImbalanceClusterAskColor, ImbalanceClusterOpacity, levelDrawMode);
                     }
-                    if (consequentBids >= imbalanceClusterSize)
+                    if (consecutiveBids >= imbalanceClusterSize)
                     {
                         DrawZoneRectangle(chartControl, chartScale, clusterBidStart, sortedPrices.Last(), ImbalanceClusterBoxSize, idx, (SolidColorBrush)ImbalanceClusterBidColor, ImbalanceClusterOpacity, levelDrawMode);
                     }

@@ -40,35 +40,35 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// Closes every open zone that the bar's range touches, setting its end to the bar before.
 		/// Keys are copied first so entries can be removed during the loop.
 		/// </summary>
-		public void FinalizeClusters(Indicator indi, int barIndex)
+		public void FinalizeClusters(Indicator indicator, int barIndex)
 		{
-			decimal barOpenPrice = (decimal)indi.Open.GetValueAt(barIndex);
-			decimal barLowPrice = (decimal)indi.Low.GetValueAt(barIndex);
-			decimal barHighPrice = (decimal)indi.High.GetValueAt(barIndex);
+			decimal barOpenPrice = (decimal)indicator.Open.GetValueAt(barIndex);
+			decimal barLowPrice = (decimal)indicator.Low.GetValueAt(barIndex);
+			decimal barHighPrice = (decimal)indicator.High.GetValueAt(barIndex);
 
-			foreach (int ozk in _zonesOpen.Keys.ToArray())
+			foreach (int zoneBarIndex in _zonesOpen.Keys.ToArray())
 			{
-				List<DrawZone> ozl = _zonesOpen[ozk];
-				foreach (DrawZone oz in ozl.ToArray())
+				List<DrawZone> openZones = _zonesOpen[zoneBarIndex];
+				foreach (DrawZone zone in openZones.ToArray())
 				{
 					// The zone is crossed when price opens above it and the low reaches its end,
 					// or opens below it and the high reaches its start.
-					if (barOpenPrice >= oz.StartPrice && barLowPrice <= oz.EndPrice || barOpenPrice <= oz.EndPrice && barHighPrice >= oz.StartPrice)
+					if (barOpenPrice >= zone.StartPrice && barLowPrice <= zone.EndPrice || barOpenPrice <= zone.EndPrice && barHighPrice >= zone.StartPrice)
 					{
-						oz.BarIndexEnd = barIndex - 1;
-						ozl.Remove(oz);
+						zone.BarIndexEnd = barIndex - 1;
+						openZones.Remove(zone);
 
-						List<DrawZone> fzl;
-						if (!_zonesFinalized.TryGetValue(ozk, out fzl))
+						List<DrawZone> finalizedZones;
+						if (!_zonesFinalized.TryGetValue(zoneBarIndex, out finalizedZones))
 						{
-							fzl = new List<DrawZone>();
-							_zonesFinalized[ozk] = fzl;
+							finalizedZones = new List<DrawZone>();
+							_zonesFinalized[zoneBarIndex] = finalizedZones;
 						}
-						fzl.Add(oz);
+						finalizedZones.Add(zone);
 
-						if (ozl.Count == 0)
+						if (openZones.Count == 0)
 						{
-							_zonesOpen.Remove(ozk);
+							_zonesOpen.Remove(zoneBarIndex);
 						}
 					}
 				}
@@ -79,39 +79,39 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// Same as FinalizeClusters, but only zones created before barIndex are checked. A bar
 		/// cannot close its own zones.
 		/// </summary>
-		public void FinalizeClustersWithoutCurrentBar(Indicator indi, int barIndex)
+		public void FinalizeClustersWithoutCurrentBar(Indicator indicator, int barIndex)
 		{
-			decimal barOpenPrice = (decimal)indi.Open.GetValueAt(barIndex);
-			decimal barLowPrice = (decimal)indi.Low.GetValueAt(barIndex);
-			decimal barHighPrice = (decimal)indi.High.GetValueAt(barIndex);
+			decimal barOpenPrice = (decimal)indicator.Open.GetValueAt(barIndex);
+			decimal barLowPrice = (decimal)indicator.Low.GetValueAt(barIndex);
+			decimal barHighPrice = (decimal)indicator.High.GetValueAt(barIndex);
 
-			foreach (int currentBarIndex in _zonesOpen.Keys.ToArray())
+			foreach (int zoneBarIndex in _zonesOpen.Keys.ToArray())
 			{
 				// The keys are sorted, so the loop can stop at the first key at or after barIndex.
-				if (currentBarIndex >= barIndex)
+				if (zoneBarIndex >= barIndex)
 				{
 					break;
 				}
 
-				List<DrawZone> ozl = _zonesOpen[currentBarIndex];
-				foreach (DrawZone oz in ozl.ToArray())
+				List<DrawZone> openZones = _zonesOpen[zoneBarIndex];
+				foreach (DrawZone zone in openZones.ToArray())
 				{
-					if (barOpenPrice >= oz.StartPrice && barLowPrice <= oz.EndPrice || barOpenPrice <= oz.EndPrice && barHighPrice >= oz.StartPrice)
+					if (barOpenPrice >= zone.StartPrice && barLowPrice <= zone.EndPrice || barOpenPrice <= zone.EndPrice && barHighPrice >= zone.StartPrice)
 					{
-						oz.BarIndexEnd = barIndex - 1;
-						ozl.Remove(oz);
+						zone.BarIndexEnd = barIndex - 1;
+						openZones.Remove(zone);
 
-						List<DrawZone> fzl;
-						if (!_zonesFinalized.TryGetValue(currentBarIndex, out fzl))
+						List<DrawZone> finalizedZones;
+						if (!_zonesFinalized.TryGetValue(zoneBarIndex, out finalizedZones))
 						{
-							fzl = new List<DrawZone>();
-							_zonesFinalized[currentBarIndex] = fzl;
+							finalizedZones = new List<DrawZone>();
+							_zonesFinalized[zoneBarIndex] = finalizedZones;
 						}
-						fzl.Add(oz);
+						finalizedZones.Add(zone);
 
-						if (ozl.Count == 0)
+						if (openZones.Count == 0)
 						{
-							_zonesOpen.Remove(currentBarIndex);
+							_zonesOpen.Remove(zoneBarIndex);
 						}
 					}
 				}
