@@ -683,8 +683,7 @@ namespace NinjaTrader.NinjaScript.Indicators
         
         private TextFormat GetTextFormat(SimpleFont font)
         {
-            TextFormat format = font.ToDirectWriteTextFormat();
-            return format;
+            return font.ToDirectWriteTextFormat();
         }
 
         /// <summary>

@@ -28,63 +28,57 @@ namespace NinjaTrader.NinjaScript.Indicators
         /// Compact volume text. 12345 becomes "12.35k", 250000 becomes "250k", 1500000 becomes
         /// "1.5M".
         /// </summary>
-        public static string FormatNumber(this long numLong, bool useKiloFormat, bool useCryptocurrencyVolume)
+        public static string FormatNumber(this long value, bool useKiloFormat, bool useCryptocurrencyVolume)
         {
             //convert to double
-            double num = useCryptocurrencyVolume
-                ? Globals.ToCryptocurrencyVolume(numLong)
-                : numLong;
+            double number = useCryptocurrencyVolume
+                ? Globals.ToCryptocurrencyVolume(value)
+                : value;
 
             // Crypto volume returns here, so it never gets a k, M or B suffix.
             if (useCryptocurrencyVolume)
             {
-                return num.ToString(useKiloFormat ? 
+                return number.ToString(useKiloFormat ? 
                     "0.####" 
                     : "0.############");
             }
 
             //below 10k or inactive kFormat
-            if (!useKiloFormat) return num.ToString();
+            if (!useKiloFormat) return number.ToString();
 
             // At 100 billion and above, one decimal place is kept.
-            if (Math.Abs(num) >= 100000000000)
+            if (Math.Abs(number) >= 100000000000)
             {
-                var result = num / 1000000000;
-                return result.ToString("0.#B");
+                return (number / 1000000000).ToString("0.#B");
             }
 
-            if (Math.Abs(num) >= 1000000000)
+            if (Math.Abs(number) >= 1000000000)
             {
-                var result = num / 1000000000;
-                return result.ToString("0.##B");
+                return (number / 1000000000).ToString("0.##B");
             }
 
-            if (Math.Abs(num) >= 100000000)
+            if (Math.Abs(number) >= 100000000)
             {
-                var result = num / 1000000;
-                return result.ToString("0.#M");
+                return (number / 1000000).ToString("0.#M");
             }
 
-            if (Math.Abs(num) >= 1000000)
+            if (Math.Abs(number) >= 1000000)
             {
-                var result = num / 1000000;
-                return result.ToString("0.##M");
+                return (number / 1000000).ToString("0.##M");
             }
 
-            if (Math.Abs(num) >= 100000)
+            if (Math.Abs(number) >= 100000)
             {
-                var result = num / 1000;
-                return result.ToString("0.#k");
+                return (number / 1000).ToString("0.#k");
             }
 
-            if (Math.Abs(num) >= 10000)
+            if (Math.Abs(number) >= 10000)
             {
-                var result = num / 1000;
-                return result.ToString("0.##k");
+                return (number / 1000).ToString("0.##k");
             }
 
             // Values below 10000 are shown unscaled.
-            return num.ToString();
+            return number.ToString();
         }
         
 	}
