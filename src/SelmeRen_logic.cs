@@ -1,6 +1,4 @@
 #region Using declarations
-#endregion
-
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
@@ -11,6 +9,7 @@ using NinjaTrader.Gui.Chart;
 
 using Brushes = System.Windows.Media.Brushes;
 using DashStyleHelper = NinjaTrader.Gui.DashStyleHelper;
+#endregion
 
 namespace NinjaTrader.NinjaScript.Indicators
 {
