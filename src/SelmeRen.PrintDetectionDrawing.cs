@@ -75,12 +75,12 @@ namespace NinjaTrader.NinjaScript.Indicators
 			// on.
 			if (EnableEngulfingValueArea && barIndex >= 1)
 			{
-				var prevBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
-				if (prevBarData == null) return;
+				var previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+				if (previousBarData == null) return;
 
 				// Both edges must be strictly outside the previous value area; a shared high or
 				// low does not count as engulfing.
-				if (barData.ValueAreaHigh > prevBarData.ValueAreaHigh && barData.ValueAreaLow < prevBarData.ValueAreaLow)
+				if (barData.ValueAreaHigh > previousBarData.ValueAreaHigh && barData.ValueAreaLow < previousBarData.ValueAreaLow)
 				{
 					if (barData.IsUpBar)
 					{
@@ -256,12 +256,12 @@ namespace NinjaTrader.NinjaScript.Indicators
 			// detection.
 			if (EnableEngulfingValueArea && barIndex > 0)
 			{
-				var prevBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+				var previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
 				// If the previous bar has no data, nothing is drawn for this bar, not even the
 				// plain outline.
-				if(prevBarData == null) return;
+				if(previousBarData == null) return;
 				
-				if (barData.ValueAreaHigh > prevBarData.ValueAreaHigh && barData.ValueAreaLow < prevBarData.ValueAreaLow)
+				if (barData.ValueAreaHigh > previousBarData.ValueAreaHigh && barData.ValueAreaLow < previousBarData.ValueAreaLow)
 				{
 					if (barData.IsUpBar)
 					{

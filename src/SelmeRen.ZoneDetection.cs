@@ -440,17 +440,17 @@ namespace NinjaTrader.NinjaScript.Indicators
             if (barIndex > 0)
             {
                 // The previous bar's data may be missing, so check for null.
-                var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
-                if (previousBarBarData == null)
+                var previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarData == null)
                     return;
 
-                if (barData.IsDownBar && barData.PocPrice == previousBarBarData.PocPrice)
+                if (barData.IsDownBar && barData.PocPrice == previousBarData.PocPrice)
                 {
                     zones.AddZone(barData.PocPrice, barData.PocPrice, barIndex, true);
                     SetValue("Aligned POC", FeatureSell, barData.High, true, barIndex);
                 }
 
-                if (barData.IsUpBar && barData.PocPrice == previousBarBarData.PocPrice)
+                if (barData.IsUpBar && barData.PocPrice == previousBarData.PocPrice)
                 {
                     zones.AddZone(barData.PocPrice, barData.PocPrice, barIndex, false);
                     SetValue("Aligned POC", FeatureBuy, barData.Low, false, barIndex);
@@ -473,22 +473,22 @@ namespace NinjaTrader.NinjaScript.Indicators
                 if (!DetectSwing(barIndex, barData, GarsavexGapsUseLookBack, 1))
                     return;
 
-                var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
-                if (previousBarBarData == null)
+                var previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarData == null)
                     return;
 
-                if (barData.IsDownBar && barData.ValueAreaHigh < previousBarBarData.ValueAreaLow 
-                    && IMTools.Ticks(barData.ValueAreaHigh, previousBarBarData.ValueAreaLow, LadderTickSize) > 1)
+                if (barData.IsDownBar && barData.ValueAreaHigh < previousBarData.ValueAreaLow 
+                    && IMTools.Ticks(barData.ValueAreaHigh, previousBarData.ValueAreaLow, LadderTickSize) > 1)
                 {
                     zones.
-                        AddZone((double)barData.ValueAreaHigh + LadderTickSize, (double)previousBarBarData.ValueAreaLow - LadderTickSize, barIndex, true);
+                        AddZone((double)barData.ValueAreaHigh + LadderTickSize, (double)previousBarData.ValueAreaLow - LadderTickSize, barIndex, true);
                     SetValue("Garsavex Gaps", FeatureSell, barData.High, true, barIndex);
                 }
 
-                if (barData.IsUpBar && barData.ValueAreaLow > previousBarBarData.ValueAreaHigh
-                    && IMTools.Ticks(barData.ValueAreaLow, previousBarBarData.ValueAreaHigh, LadderTickSize) > 1)
+                if (barData.IsUpBar && barData.ValueAreaLow > previousBarData.ValueAreaHigh
+                    && IMTools.Ticks(barData.ValueAreaLow, previousBarData.ValueAreaHigh, LadderTickSize) > 1)
                 {
-                    zones.AddZone((double) previousBarBarData.ValueAreaHigh + LadderTickSize, (double) barData.ValueAreaLow - LadderTickSize, barIndex, false);
+                    zones.AddZone((double) previousBarData.ValueAreaHigh + LadderTickSize, (double) barData.ValueAreaLow - LadderTickSize, barIndex, false);
                     SetValue("Garsavex Gaps", FeatureBuy, barData.Low, false, barIndex);
                 }
             }
@@ -501,18 +501,18 @@ namespace NinjaTrader.NinjaScript.Indicators
 
             if (barIndex > 0)
             {
-                var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
-                if (previousBarBarData == null)
+                var previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarData == null)
                     return;
 
-                if (barData.IsDownBar && previousBarBarData.IsDownBar)
+                if (barData.IsDownBar && previousBarData.IsDownBar)
                 {
                     // Scans only the price overlap of the two bars. If they do not overlap, the
                     // loop does not run. A zone and a value can be added for each shared imbalance
                     // price, so one bar may add several.
-                    for (var p = Math.Max(barData.Low, previousBarBarData.Low); p <= Math.Min(barData.High, previousBarBarData.High); p += (decimal)LadderTickSize)
+                    for (var p = Math.Max(barData.Low, previousBarData.Low); p <= Math.Min(barData.High, previousBarData.High); p += (decimal)LadderTickSize)
                     {
-                        if (barData.CheckBidImbalance(p, MinimalImbalanceVolume) && previousBarBarData.CheckBidImbalance(p, MinimalImbalanceVolume))
+                        if (barData.CheckBidImbalance(p, MinimalImbalanceVolume) && previousBarData.CheckBidImbalance(p, MinimalImbalanceVolume))
                         {
                             zones.AddZone(p, p, barIndex, true);
                             SetValue("Imbalance Reload", FeatureSell, barData.High, true, barIndex);
@@ -520,11 +520,11 @@ namespace NinjaTrader.NinjaScript.Indicators
                     }
                 }
 
-                if (barData.IsUpBar && previousBarBarData.IsUpBar)
+                if (barData.IsUpBar && previousBarData.IsUpBar)
                 {
-                    for (var p = Math.Max(barData.Low, previousBarBarData.Low); p <= Math.Min(barData.High, previousBarBarData.High); p += (decimal)LadderTickSize)
+                    for (var p = Math.Max(barData.Low, previousBarData.Low); p <= Math.Min(barData.High, previousBarData.High); p += (decimal)LadderTickSize)
                     {
-                        if (barData.CheckAskImbalance(p, MinimalImbalanceVolume) && previousBarBarData.CheckAskImbalance(p, MinimalImbalanceVolume))
+                        if (barData.CheckAskImbalance(p, MinimalImbalanceVolume) && previousBarData.CheckAskImbalance(p, MinimalImbalanceVolume))
                         {
                             zones.AddZone(p, p, barIndex, false);
                             SetValue("Imbalance Reload", FeatureBuy, barData.Low, false, barIndex);
@@ -714,23 +714,23 @@ namespace NinjaTrader.NinjaScript.Indicators
                 if (!DetectSwing(barIndex, barData, DeltaBreakoutUseLookBack) && !DetectSwing(barIndex, barData, DeltaBreakoutUseLookBack, 1))
                     return;
 
-                var previousBarBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
-                if (previousBarBarData == null)
+                var previousBarData = _processor.BarOrderflowData.GetValueAt(barIndex - 1);
+                if (previousBarData == null)
                     return;
 
                 // Both bars must be in the same direction with same-sign delta, and the delta must
                 // grow by at least the threshold. For example, with a threshold of 200, deltas of
                 // 150 and then 400 qualify because 400 - 150 = 250.
-                if (barData.IsUpBar && previousBarBarData.IsUpBar
-                    && barData.Delta > 0 && previousBarBarData.Delta > 0
-                    && barData.Delta - previousBarBarData.Delta >= DeltaBreakoutThreshold)
+                if (barData.IsUpBar && previousBarData.IsUpBar
+                    && barData.Delta > 0 && previousBarData.Delta > 0
+                    && barData.Delta - previousBarData.Delta >= DeltaBreakoutThreshold)
                 {
                     zones.AddZone(barData.Low, barData.Low, barIndex, false);
                     SetValue(FeatureDeltaBreakout, FeatureBuy, barData.Low, false, barIndex);
                 }
 
-                if (barData.IsDownBar && previousBarBarData.IsDownBar && barData.Delta < 0 && previousBarBarData.Delta < 0
-                    && barData.Delta - previousBarBarData.Delta <= -DeltaBreakoutThreshold)
+                if (barData.IsDownBar && previousBarData.IsDownBar && barData.Delta < 0 && previousBarData.Delta < 0
+                    && barData.Delta - previousBarData.Delta <= -DeltaBreakoutThreshold)
                 {
                     zones.AddZone(barData.High, barData.High, barIndex, true);
                     SetValue(FeatureDeltaBreakout, FeatureSell, barData.High, true, barIndex);
