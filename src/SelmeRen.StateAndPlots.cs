@@ -676,8 +676,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 		private double MaxOverLookBack(ISeries<double> series, int lookBack, int startIndex)
 		{
-			// Mirrors MinOverLookBack. It returns the largest value in the same window, and double.MinValue
-			// when the window is empty.
+			// Mirrors MinOverLookBack. It returns the largest value in the same window, and
+			// double.MinValue when the window is empty.
 			if (lookBack == 0)
 			{
 				return double.MinValue;
